@@ -1,0 +1,35 @@
+using SyveDex.Entities;
+using SyveDex.Enums;
+using SyveDex.ExceptionManager;
+using SyveDex.Services;
+using SyveDex.Setting.IIPV;
+using SyveDex.Utilities;
+using SyveDex.ViewModel;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SyveDex.View
+{
+    /// <summary>
+    /// Interaction logic for CounterSettingDialog.xaml
+    /// </summary>
+    public partial class CounterSettingDialog : Window
+    {
+        public string EJCounterSelectedId { get; set; }
+
+        [Obsolete]
+        public CounterSettingDialog(ModuleIF moduleIFCurrent, string ejCounterSelectedId, CH ch = null, bool isOnlyChSetting = false)
+        {
+            InitializeComponent();
+            // Every control binds to this view model, so it must be assigned to DataContext after
+            // InitializeComponent has built the controls; ch and isOnlyChSetting are passed
+            // through unchanged.
+            CounterSettingViewModel counterSettingViewModel = new CounterSettingViewModel(moduleIFCurrent, ejCounterSelectedId, ch, isOnlyChSetting);
+            this.DataContext = counterSettingViewModel;
+            // Runs after the DataContext is set, so localized text is applied to the already-built
+            // control tree.
+            XmlLocalizationUtil.SwitchLanguageDefault(this);
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using C1.WPF.C1Chart;
+using System;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using C1.WPF.C1Chart;
+using System.Windows.Threading;
+using SyveDex.Utilities;
+
+
+
+namespace SyveDex.View.SubWindows
+{
+    /// <summary>
+    /// Chart.xaml 的相互作用逻辑
+    /// </summary>
+    public partial class Chart : UserControl
+    {
+        public string StrGUID { get; set; }
+        public ObservableCollection<Point> _pts = new ObservableCollection<Point>();
+        Random rnd = new Random();
+        public int nMaxPoints = 60;
+        int nAddPoints = 1;
+        public int counter;
+
+        /// <summary>
+        /// The timer is static, so every Chart instance shares it; each constructor adds another
+        /// Tick handler and restarts it, and stopping it stops updates for all charts.
+        /// </summary>
+        public static DispatcherTimer dt = new DispatcherTimer()
+        {
+            Interval = TimeSpan.FromSeconds(0.2)
+        };
+
+        public Chart(object Ch_Binding)
+        {
+            InitializeComponent();
+            XmlLocalizationUtil.SwitchLanguageDefault(this);
+            this.DataContext = Ch_Binding;
+            // bind the chart to the underlying data source
+            chart.Data.ItemsSource = _pts;
+            // create and configure the chart's XY series
+            chart.ChartType = ChartType.XYPlot;
+            var ser = new XYDataSeries
+            {
+                XValueBinding = new Binding("X"),
+                ValueBinding = new Binding("Y"),
+                ConnectionStrokeThickness = 2
+            };
+
+            chart.Data.Children.Add(ser);
+            // configure chart axes
+            chart.View.AxisY.Min = -1000;
+            chart.View.AxisY.Max = 1000;
+            // add points at regular intervals in time
+            dt.Tick += (s, e) => Update();
+            dt.Start();
+        }
+
+        private void Update()
+        {
+            // BeginUpdate and EndUpdate bracket the add and remove so the chart redraws once per
+            // tick.
+            chart.BeginUpdate();
+            // add the displayed value to the collection
+            for (int i = 0; i < nAddPoints; i++)
+            {
+                // These random and sine values are computed on every tick but never reach the
+                // chart.
+                Double r = rnd.NextDouble();
+                Double r1 = Math.Sin(0.1 * counter);
+                Double r2 = Math.Sin(0.6 * rnd.NextDouble() * counter);
+                // A reading is only added when the text parses as a decimal, so an empty or
+                // non-numeric value skips the tick and counter does not advance.
+                if (!string.IsNullOrEmpty(tbChartValue.Text) && decimal.TryParse(tbChartValue.Text, out decimal decTest))
+                {
+                    _pts.Add(
+                    new Point(counter++,
+                    Convert.ToDouble(tbChartValue.Text)
+                    )
+                    );
+                }
+            }
+            // Oldest points are dropped from the front so at most nMaxPoints remain; at 0.2 s per
+            // tick, 60 points span about 12 seconds.
+            int nRemove = _pts.Count - nMaxPoints;
+            if (nRemove > 0)
+            {
+                for (int i = 0; i < nRemove; i++)
+                    _pts.RemoveAt(0);
+            }
+            chart.EndUpdate();
+        }
+
+        internal void StopTimer()
+        {
+            if (Chart.dt.IsEnabled)
+            {
+                Chart.dt.Stop();
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using SyveDex.Entities;
+using SyveDex.Utilities;
+using SyveDex.ViewModel;
+using System.Windows;
+using System.Windows.Controls;
+
+
+namespace SyveDex.View.SubWindows
+{
+    /// <summary>
+    /// Interaction logic for TotalJudgementBlock3.xaml
+    /// </summary>
+    public partial class TotalJudgementBlock3 : UserControl
+    {
+        public TotalJudgementViewModel FromSubWindow { get; set; }
+
+        public TotalJudgementBlock3(TotalJudgementViewModel fromSubWindow)
+        {
+            InitializeComponent();
+            XmlLocalizationUtil.SwitchLanguageDefault(this);
+            FromSubWindow = fromSubWindow;
+        }
+
+        /// <summary>
+        /// Unloading any block clears the setting flags of all four blocks, not only its own.
+        /// </summary>
+        private void TotalJudgementSetting_Unload(object sender, RoutedEventArgs e)
+        {
+            this.FromSubWindow.block1Setting = false;
+            this.FromSubWindow.block2Setting = false;
+            this.FromSubWindow.block3Setting = false;
+            this.FromSubWindow.block4Setting = false;
+        }
+    }
+}
