@@ -1,6 +1,6 @@
 using SyveDex.Models;
 using SyveDex.Utilities;
-using SyveDex.Utilities.Utility;
+using static SyveDex.Utilities.Utility;
 using SyveDex.ViewModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

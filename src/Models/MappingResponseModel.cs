@@ -1,6 +1,5 @@
 using SyveDex.Entities;
 using SyveDex.Logging;
-using SyveDex.Logging.Entities;
 using SyveDex.Logging.Utilities;
 using SyveDex.Settings;
 using SyveDex.Utilities;

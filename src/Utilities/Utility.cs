@@ -13,7 +13,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using SyveDex.Common;
 using SyveDex.Entities;
 using SyveDex.Helpers;
 using SyveDex.Logging.Utilities;

@@ -1,8 +1,5 @@
 using SyveDex.Entities;
-using SyveDex.Enums;
-using SyveDex.ExceptionManager;
 using SyveDex.Services;
-using SyveDex.Setting.IIPV;
 using SyveDex.Utilities;
 using SyveDex.ViewModel;
 using System;

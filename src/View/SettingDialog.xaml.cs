@@ -81,7 +81,7 @@ namespace SyveDex.View
 
             // The language tag is set on SplashScreen before validation, so it changes even if the
             // input is rejected.
-            SplashScreen.LanguageTag = tag;
+            SyveDex.SplashScreen.LanguageTag = tag;
             try
             {
                 if (!string.IsNullOrEmpty(this.txtDisplayRange.Text))

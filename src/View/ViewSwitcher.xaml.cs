@@ -52,7 +52,7 @@ namespace SyveDex.View
             }
             // Labels use SplashScreen.LanguageTag, which SettingDialog updates when the language
             // is changed.
-            var resource = XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(SplashScreen.LanguageTag);
+            var resource = XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(SyveDex.SplashScreen.LanguageTag);
             this.MenuHeader.Content = resource["296_ViewSwitcher"];
             this.WindowsMenu.Items.Add(new Separator());
             this.WindowsMenu.Items.Add(subItem = new MenuItem() { Header = resource["297_ViewSwitcher"] });

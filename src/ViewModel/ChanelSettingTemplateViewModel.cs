@@ -10,7 +10,6 @@ using System.Collections.ObjectModel;
 using SyveDex.Entities;
 using SyveDex.Helpers;
 using System.Windows.Media.Animation;
-using SyveDex.Helpers.WpfLayoutsHepler;
 using SyveDex.View.SubWindows;
 using SyveDex.Services;
 

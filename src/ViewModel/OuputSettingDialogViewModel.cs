@@ -1,12 +1,10 @@
 using SyveDex.Entities;
 using SyveDex.Helpers;
 using SyveDex.Logging.command;
-using SyveDex.Logging.Common;
 using SyveDex.Logging.Utilities;
 using SyveDex.Services;
 using SyveDex.Utilities;
 using SyveDex.View;
-using SyveDex.View.MessageBoxCustoms;
 using SyveDex.View.SubWindows;
 using SyveDex.Xml.Common;
 using SyveDex.Xml.Model;

@@ -10,7 +10,6 @@ using WPF.MDI;
 using SyveDex.Helpers;
 using SyveDex.Utilities;
 using SyveDex.Entities;
-using SyveDex.Properties;
 using SyveDex.Services;
 using System.Collections.Generic;
 using System.Windows.Controls.Primitives;

@@ -1,6 +1,5 @@
 using C1.WPF.Gauge;
 using SyveDex.Entities;
-using SyveDex.Properties;
 using SyveDex.Utilities;
 using log4net;
 using System;

@@ -13,8 +13,6 @@ using System.Windows.Controls;
 using static SyveDex.View.SubWindows.TableWindow;
 using static SyveDex.View.SubWindows.TotalDataWindow;
 using WPF.MDI;
-using SyveDex.Utilities.ControlTemplateUtils;
-using SyveDex.Utilities.MDI;
 
 namespace SyveDex.View.SubWindows
 {

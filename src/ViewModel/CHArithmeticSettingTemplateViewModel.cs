@@ -1,0 +1,10 @@
+namespace SyveDex.ViewModel
+{
+    public class CHArithmeticSettingTemplateViewModel : BaseViewModel
+    {
+        public CHArithmeticSettingTemplateViewModel(string name)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SyveDex.ViewModel
+{
+    public class CounterSettingTemplateViewModel : BaseViewModel
+    {
+        public CounterSettingTemplateViewModel(string name)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+}
