@@ -53,8 +53,17 @@ namespace SyveDex
             DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(200) };
             timer.Tick += (s, args) =>
             {
-                bool unitsReady = ThreadCheckUSB.GetlistModuleIFConnect().All(m => m.ListEJCounter != null
-                    && m.ListEJCounter.All(ej => ej.ListCH.All(ch => !string.IsNullOrEmpty(ch.ID_IFEJForCH))));
+                bool unitsReady;
+                try
+                {
+                    unitsReady = ThreadCheckUSB.GetlistModuleIFConnect().All(m => m.ListEJCounter != null
+                        && m.ListEJCounter.All(ej => ej.ListCH.All(ch => !string.IsNullOrEmpty(ch.ID_IFEJForCH))));
+                }
+                catch (InvalidOperationException)
+                {
+                    // A reader thread was filling the counter list at that moment.
+                    unitsReady = false;
+                }
                 if ((unitsReady && stopwatch.ElapsedMilliseconds > 1500) || stopwatch.ElapsedMilliseconds > WAIT_UNITS_MS)
                 {
                     timer.Stop();

@@ -41,7 +41,7 @@ namespace SyveDex.Services
                     {
                         // Reads whatever has arrived; HandleDataReceive takes the buffer by ref so
                         // partial text can carry over to the next read.
-                        ReadString = moduleIFCurrent.SerialPort.ReadExisting();
+                        ReadString += moduleIFCurrent.SerialPort.ReadExisting();
                         HandleDataReceive(ref ReadString, out string[] Lstr);
                         if (Lstr == null || (Lstr != null && Lstr.Length == 0)) { continue; }
                         for (int i = 0; i < Lstr.Length; i++)

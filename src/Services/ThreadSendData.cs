@@ -152,17 +152,24 @@ namespace SyveDex.Services
                 if (moduleIF == null) return;
                 CommandHandle.Instance.MappingCommandInitial(moduleIF);
                 bool isContinue = true;
+                Stopwatch stopwatch = Stopwatch.StartNew();
                 // Keeps sending queued commands until the counter list has the expected count; the
                 // flag is checked before the send, so one more command may go out after the target
-                // is met.
+                // is met. A unit that has not reported its counters after 10 s gets its port closed,
+                // which ends the connection; it can then be connected again from its menu.
                 while (isContinue)
                 {
                     if (moduleIF.ListEJCounter != null && moduleIF.ListEJCounter.Count == moduleIF.NumberEjCounter) { isContinue = false; }
+                    if (stopwatch.ElapsedMilliseconds > 10000) { SerialPortIF.CloseComPort(moduleIF); return; }
                     var command = CommandModel.Instance.GetCommand(moduleIF);
                     if (command != null)
                     {
                         _logger.Info(string.Format("{0}  ==========SEND=========> {1}", moduleIF.ISerialNo, command.Command));
                         SerialPortIF.Write(command.Command);
+                    }
+                    else
+                    {
+                        Thread.Sleep(1);
                     }
                 }
             }

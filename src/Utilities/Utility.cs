@@ -360,26 +360,15 @@ namespace SyveDex.Utilities
                 }
 
                 // Check data is continuous
-                if (response.IndexOf("\r\n") > 0)
+                if (response.IndexOf("\r\n") >= 0)
                 {
                     // The last element of the split is the unterminated tail, or an empty string
-                    // when the buffer ends with "\r\n". Callers receive that tail as well as the
-                    // complete lines.
+                    // when the buffer ends with "\r\n". It stays in response for the next read,
+                    // and only the complete lines are handed out. Example: "A\r\nB\r\nC" leaves
+                    // "C", and dataReceivehandle holds "A", "B".
                     dataReceivehandle = response.Split(commandSeperator, StringSplitOptions.None);
-                    if (dataReceivehandle != null && dataReceivehandle.Length > 0)
-                    {
-                        for (int i = 0; i < dataReceivehandle.Length; i++)
-                        {
-                            if (!string.IsNullOrEmpty(dataReceivehandle[i]))
-                            {
-                                // Each complete line is cut out of the buffer so that only a
-                                // trailing fragment without "\r\n" stays in response for the next
-                                // read. Example: "A\r\nB\r\nC" leaves "C", and dataReceivehandle
-                                // holds "A", "B", "C".
-                                response = response.Remove(response.IndexOf(dataReceivehandle[i]), dataReceivehandle[i].Length + "\r\n".Length);
-                            }
-                        }
-                    }
+                    response = dataReceivehandle[dataReceivehandle.Length - 1];
+                    Array.Resize(ref dataReceivehandle, dataReceivehandle.Length - 1);
                 }
             }
             catch (Exception)
@@ -664,7 +653,7 @@ namespace SyveDex.Utilities
                     moduleIF.waitHandle.Reset();
                     CommandModel.Instance.DeleteAllCommand(moduleIF);
                 
-                    foreach (var item in moduleIF.ListEJCounter)
+                    foreach (var item in moduleIF.ListEJCounter ?? new List<EJCounter>())
                     {
                         foreach (var itemCH in item.ListCH)
                         {
@@ -689,7 +678,7 @@ namespace SyveDex.Utilities
                         {
                             Application.Current.Dispatcher.Invoke(delegate
                             {
-                                foreach (var EJ in moduleIF.ListEJCounter)
+                                foreach (var EJ in moduleIF.ListEJCounter ?? new List<EJCounter>())
                                 {
                                     foreach (var ch in EJ.ListCH)
                                     {
@@ -720,7 +709,7 @@ namespace SyveDex.Utilities
                 // This line reads SerialPort without a null check.
                 moduleIF.SerialPort.CloseComPort(moduleIF);
 
-                foreach (var item in moduleIF.ListEJCounter)
+                foreach (var item in moduleIF.ListEJCounter ?? new List<EJCounter>())
                 {
                     foreach (var itemCH in item.ListCH)
                     {
