@@ -88,7 +88,7 @@ namespace SyveDex.View
                 {
                     //EJ Check Point
                     //GA_025_QA-093_Issue-002
-                    if (Convert.ToDouble(this.txtDisplayPoint.Text.Trim()) > 200)
+                    if (!string.IsNullOrEmpty(this.txtDisplayPoint.Text.Trim()) && Convert.ToDouble(this.txtDisplayPoint.Text.Trim()) > 200)
                     {
 
                         MessageBox.Show(XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(this.langTag)["Input_Invalid"].ToString(),

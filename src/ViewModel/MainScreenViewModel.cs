@@ -242,6 +242,13 @@ namespace SyveDex.ViewModel
             set
             {
                 _ItemUpdateSelect = value;
+                // The chosen interval becomes the poll period and the Timer/OK logging period,
+                // and its index is what SaveSetting stores.
+                if (value >= 0 && value < Constant.UPDATE_TIME_TABLE.Length)
+                {
+                    Constant.INDEX_TIME = value;
+                    Constant.TIME_UPDATE_DATA = Constant.UPDATE_TIME_TABLE[value];
+                }
                 OnPropertyChanged("ItemUpdateSelect");
             }
         }
@@ -610,8 +617,7 @@ namespace SyveDex.ViewModel
                         DateTime.Now.ToString("yyyyMMddHHmmss"));
                         urlSave = LoggingCSV.PathSaveFile;
                         rootFolder = urlSave;
-                        urlSave += string.Format("\\{0}{1}.CSV", Constant.FileNameLogginAuto,
-                        DateTime.Now.ToString("yyyyMMddHHmmss"));
+                        urlSave += "\\" + authorsFile;
                         if (!Path.HasExtension(urlSave))
                         {
                             MessageBoxView.DisplayMessageBoxOfKey("FileExportCSVNotExist", "");
@@ -839,8 +845,7 @@ namespace SyveDex.ViewModel
                                         DateTime.Now.ToString("yyyyMMddHHmmss"));
                                         urlSave = LoggingCSV.PathSaveFile;
                                         rootFolder = urlSave;
-                                        urlSave += string.Format("\\{0}{1}.CSV", Constant.FileNameLogginAuto,
-                                        DateTime.Now.ToString("yyyyMMddHHmmss"));
+                                        urlSave += "\\" + authorsFile;
                                         if (!Path.HasExtension(urlSave))
                                         {
                                             MessageBoxView.DisplayMessageBoxOfKey("FileExportCSVNotExist", "");
@@ -2409,8 +2414,7 @@ namespace SyveDex.ViewModel
             try
             {
                 var mainScreen = XmlStaticData.XmlMainScreen;
-                // The stored update value comes from Constant.INDEX_TIME, not from
-                // ItemUpdateSelect.
+                // Constant.INDEX_TIME follows ItemUpdateSelect.
                 mainScreen.Update = Constant.INDEX_TIME.ToString();
                 if (isCheckAlwaysLogging)
                 {

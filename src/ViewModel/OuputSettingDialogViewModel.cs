@@ -201,10 +201,9 @@ namespace SyveDex.ViewModel
                             OuputContentSettingDialog.LoggingCSV.ToTalJud = TotalJudgenment;
                             OuputContentSettingDialog.LoggingCSV.TimeStamp = Timestamp;
                             OuputContentSettingDialog.LoggingCSV.PathSaveFile = PathBrowse;
-                            // This assigns the same collection instance, not a copy. Later moves
-                            // in this dialog therefore change LoggingCSV's list directly, even
-                            // without another Apply.
-                            OuputContentSettingDialog.LoggingCSV.ListCHArthmeticsAndCH = ListOuputCH;
+                            // A copy, so moves made later in a dialog reach logging only through
+                            // another Apply.
+                            OuputContentSettingDialog.LoggingCSV.ListCHArthmeticsAndCH = new ObservableCollection<CH>(ListOuputCH);
                             // Combo index 0 maps to CSV and index 1 maps to None. Any other value
                             // leaves the previous export type unchanged. InitData maps back using
                             // the same order.
@@ -321,10 +320,8 @@ namespace SyveDex.ViewModel
                             // The available list is rebuilt from the live channel list on every
                             // open, so channels connected since the last open appear.
                             ListOuputTableCH = new ObservableCollection<CH>(MainScreenViewModel.listChAndCHArithmetics);
-                            // ListOuputCH may be the same instance as
-                            // LoggingCSV.ListCHArthmeticsAndCH. Clearing and refilling it from the
-                            // snapshot therefore also resets that shared list to the last applied
-                            // state.
+                            // ListOuputCH is refilled from the snapshot of the last applied
+                            // channels.
                             ListOuputCH.Clear();
                             foreach (CH item in listTempOuputCH)
                             {
@@ -408,11 +405,11 @@ namespace SyveDex.ViewModel
                 {
                     OuputContentSettingDialog.LoggingCSV.ListCHArthmeticsAndCH = new ObservableCollection<CH>();
                 }
-                // This shares LoggingCSV's collection rather than copying it, so edits in the
-                // dialog reach LoggingCSV at once.
+                // A copy of LoggingCSV's collection, so edits in the dialog reach LoggingCSV only
+                // on Apply.
                 if (ListOuputCH == null)
                 {
-                    ListOuputCH = OuputContentSettingDialog.LoggingCSV.ListCHArthmeticsAndCH;
+                    ListOuputCH = new ObservableCollection<CH>(OuputContentSettingDialog.LoggingCSV.ListCHArthmeticsAndCH);
                 }
                 if (ListOuputTableCH == null)
                 {

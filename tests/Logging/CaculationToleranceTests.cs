@@ -1,5 +1,7 @@
 using SyveDex.Entities;
 using SyveDex.Logging.command;
+using System.Collections.ObjectModel;
+using System.Linq;
 using Xunit;
 
 namespace SyveDex.Tests.Logging
@@ -19,6 +21,34 @@ namespace SyveDex.Tests.Logging
         public void EvaluationToleranceJudgesAgainstTheLimits(string tolerance, string value, string expected)
         {
             Assert.Equal(expected, CaculationTolerance.Instance.EvaluationTolerance(Channel(tolerance, value)));
+        }
+
+        [Theory]
+        [InlineData("00", "-1.001", "-NG")]
+        [InlineData("00", "1.000", "OK")]
+        [InlineData("00", "1.001", "+NG")]
+        [InlineData("01", "-1.001", "L1")]
+        [InlineData("01", "-1.000", "L2")]
+        [InlineData("01", "-0.500", "L3")]
+        [InlineData("01", "0.500", "L3")]
+        [InlineData("01", "0.501", "L4")]
+        [InlineData("01", "1.000", "L4")]
+        [InlineData("01", "1.001", "L5")]
+        [InlineData("01", "Error", "NG")]
+        [InlineData("02", "9.999", "OK")]
+        public void GradesAreThreeOrFiveSteps(string tolerance, string value, string expected)
+        {
+            Assert.Equal(expected, CaculationTolerance.Instance.EvaluationToleranceL1L5(Channel(tolerance, "0"), value));
+        }
+
+        [Theory]
+        [InlineData("OK")]
+        [InlineData("OK", "0.100", "0.900")]
+        [InlineData("NG", "0.100", "1.100", "0.200")]
+        public void ABlockIsNgWhenOneOfItsChannelsIs(string expected, params string[] values)
+        {
+            ObservableCollection<CH> block = new ObservableCollection<CH>(values.Select(v => Channel("00", v)));
+            Assert.Equal(expected, CaculationTolerance.Instance.EvaluationTolerance(block));
         }
     }
 }

@@ -19,6 +19,15 @@ namespace SyveDex.View.SubWindows
             InitializeComponent();
             XmlLocalizationUtil.SwitchLanguageDefault(this);
             FromSubWindow = fromSubWindow;
+            DataContext = new TotalJudgementBlock3ViewModel();
+        }
+
+        /// <summary>
+        /// Fills the two channel lists from the block's last applied channels.
+        /// </summary>
+        private void TotalJudgementSetting_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((TotalJudgementBlock3ViewModel)DataContext).CommandLoaded.Execute(this);
         }
 
         /// <summary>
