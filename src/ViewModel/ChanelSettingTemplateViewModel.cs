@@ -390,11 +390,11 @@ namespace SyveDex.ViewModel
                                 {
                                     // Updates the existing object in place so the collection holds
                                     // no duplicate entry.
-                                    GetCh1OnForm(XmlCHesTemplate[i]);
-                                    // Re-sorting replaces the collection, so index i afterwards
-                                    // may point at a different template.
+                                    var xmlCHSaved = GetCh1OnForm(XmlCHesTemplate[i]);
+                                    // Re-sorting replaces the collection, so the saved template is
+                                    // re-selected by object, not by index i.
                                     XmlCHesTemplate = new ObservableCollection<XmlCH>(XmlCHesTemplate.OrderBy(o => o.Name));
-                                    XmlCH1_SelectedTemplate = XmlCHesTemplate[i];
+                                    XmlCH1_SelectedTemplate = xmlCHSaved;
                                 }
                             }
 

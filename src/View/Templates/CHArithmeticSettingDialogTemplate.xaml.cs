@@ -6,6 +6,10 @@ namespace SyveDex.View.Templates
 
     using SyveDex.Utilities;
     using SyveDex.ViewModel;
+    using System.ComponentModel;
+    using SyveDex.Entities;
+    using SyveDex.Services;
+    using SyveDex.View.SubWindows;
 
     /// <summary>
     /// Interaction logic for SettingDialogTemplate.xaml
@@ -23,6 +27,19 @@ namespace SyveDex.View.Templates
 
             this.DataContext = new CHArithmeticSettingTemplateViewModel(name);
             XmlLocalizationUtil.SwitchLanguageDefault(this);
+        }
+
+        /// <summary>
+        /// Closing by the title bar skips CloseCommand, so the USB module threads and the chart
+        /// timer are resumed here too, as CloseWindow does.
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            foreach (ModuleIF mIF in ThreadCheckUSB.GetlistModuleIFConnect())
+            {
+                mIF.waitHandle.Set();
+            }
+            Chart.dt.Start();
         }
     }
 }

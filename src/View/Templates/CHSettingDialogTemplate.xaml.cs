@@ -5,6 +5,10 @@ namespace SyveDex.View.Templates
 
     using SyveDex.Utilities;
     using SyveDex.ViewModel;
+    using System.ComponentModel;
+    using SyveDex.Entities;
+    using SyveDex.Services;
+    using SyveDex.View.SubWindows;
 
     /// <summary>
     /// Interaction logic for SettingDialogTemplate.xaml
@@ -22,6 +26,19 @@ namespace SyveDex.View.Templates
 
             this.DataContext = new ChanelSettingTemplateViewModel(name);
             XmlLocalizationUtil.SwitchLanguageDefault(this);
+        }
+
+        /// <summary>
+        /// Closing by the title bar skips CloseCommand, so the USB module threads and the chart
+        /// timer are resumed here too, as CloseWindow does.
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            foreach (ModuleIF mIF in ThreadCheckUSB.GetlistModuleIFConnect())
+            {
+                mIF.waitHandle.Set();
+            }
+            Chart.dt.Start();
         }
     }
 }

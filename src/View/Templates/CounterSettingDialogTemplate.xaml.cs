@@ -5,6 +5,10 @@ namespace SyveDex.View.Templates
     using System;
     using System.Windows;
     using System.Windows.Controls;
+    using System.ComponentModel;
+    using SyveDex.Entities;
+    using SyveDex.Services;
+    using SyveDex.View.SubWindows;
 
     /// <summary>
     /// Interaction logic for SettingDialogTemplate.xaml
@@ -25,5 +29,17 @@ namespace SyveDex.View.Templates
             XmlLocalizationUtil.SwitchLanguageDefault(this);
         }
 
+        /// <summary>
+        /// Closing by the title bar skips CloseCommand, so the USB module threads and the chart
+        /// timer are resumed here too, as CloseWindow does.
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            foreach (ModuleIF mIF in ThreadCheckUSB.GetlistModuleIFConnect())
+            {
+                mIF.waitHandle.Set();
+            }
+            Chart.dt.Start();
+        }
     }
 }
