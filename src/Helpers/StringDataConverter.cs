@@ -633,9 +633,9 @@ namespace SyveDex.Helpers
                 chanelParam = chanelParam * 100000; //0.0001 * 100000 = 10
             }
 
-            // Math.Floor acts on the signed value, so a negative value with a fraction moves one
-            // unit further from zero before its sign is split off.
-            var tmp = (int)(Math.Floor(chanelParam));
+            // Rounded to the nearest unit: the product is not exact in binary (0.29 * 100000 is
+            // 28999.999...), so cutting it off would lose one unit.
+            var tmp = (int)(Math.Round(chanelParam, MidpointRounding.AwayFromZero));
             if (tmp < 0)
             {
                 isNegativeNumber = true;

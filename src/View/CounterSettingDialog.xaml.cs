@@ -3,6 +3,7 @@ using SyveDex.Services;
 using SyveDex.Utilities;
 using SyveDex.ViewModel;
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -27,6 +28,19 @@ namespace SyveDex.View
             // Runs after the DataContext is set, so localized text is applied to the already-built
             // control tree.
             XmlLocalizationUtil.SwitchLanguageDefault(this);
+        }
+
+        /// <summary>
+        /// Every close (the Close buttons, the title bar, ObjectListData.HandleCloseCounterSettingDialog)
+        /// passes here, so the unit's polling and the charts always resume.
+        /// </summary>
+        private void CounterSettingDialog_Closing(object sender, CancelEventArgs e)
+        {
+            CounterSettingViewModel counterSettingViewModel = DataContext as CounterSettingViewModel;
+            if (counterSettingViewModel != null)
+            {
+                counterSettingViewModel.HandleWindowClosing();
+            }
         }
     }
 }

@@ -67,6 +67,7 @@ namespace SyveDex.ViewModel
                     }
                     catch (Exception ex)
                     {
+                        Mouse.OverrideCursor = null;
                         _logger.Error("Error " + ex.Message);
                     }
                     break;
@@ -100,6 +101,7 @@ namespace SyveDex.ViewModel
                     }
                     catch (Exception ex)
                     {
+                        Mouse.OverrideCursor = null;
                         _logger.Error("Error " + ex.Message);
                     }
                     break;
@@ -156,6 +158,7 @@ namespace SyveDex.ViewModel
                     }
                     catch (Exception ex)
                     {
+                        Mouse.OverrideCursor = null;
                         _logger.Error("Error " + ex.Message);
                     }
                     break;
@@ -189,6 +192,7 @@ namespace SyveDex.ViewModel
                     }
                     catch (Exception ex)
                     {
+                        Mouse.OverrideCursor = null;
                         _logger.Error("Error " + ex.Message);
                     }
                     break;
@@ -492,6 +496,7 @@ namespace SyveDex.ViewModel
                     }
                     catch (Exception ex)
                     {
+                        Mouse.OverrideCursor = null;
                         _logger.Error("Error " + ex.Message);
                     }
                     break;
@@ -525,6 +530,7 @@ namespace SyveDex.ViewModel
                     }
                     catch (Exception ex)
                     {
+                        Mouse.OverrideCursor = null;
                         _logger.Error("Error " + ex.Message);
                     }
                     break;
