@@ -170,9 +170,10 @@ namespace SyveDex
                     Width = child.ActualWidth,
                     Height = child.ActualHeight
                 };
+                // A panel without a channel is kept as an empty ID: restoring compares every ID.
                 foreach (CH ch in ((SubWindowStyleViewModel)styleWindow.DataContext).ListDetailCH)
                 {
-                    subWindow.ListCH.Add(new XmlCH { ID = ch.ID_IFEJForCH });
+                    subWindow.ListCH.Add(new XmlCH { ID = ch.ID_IFEJForCH ?? "" });
                 }
                 XmlStaticData.XmlMainScreen.SubWindows.Add(subWindow);
             }

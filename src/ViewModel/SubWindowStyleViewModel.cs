@@ -55,6 +55,8 @@ namespace SyveDex.ViewModel
                 {
                     if (value != null)
                     {
+                        // Read again so the title follows a language chosen since the window opened.
+                        resDic = XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(SplashScreen.LanguageTag);
                         if (value.Contains("Counter"))
                         {
                             ParentMdi.Title = resDic["248_SubWindow_02"].ToString();

@@ -25,8 +25,8 @@ namespace SyveDex.View.SubWindows
         public int counter;
 
         /// <summary>
-        /// The timer is static, so every Chart instance shares it; each constructor adds another
-        /// Tick handler and restarts it, and stopping it stops updates for all charts.
+        /// The timer is static, so every Chart instance shares it; each chart's Tick handler is
+        /// attached while the chart is loaded, and stopping the timer stops updates for all charts.
         /// </summary>
         public static DispatcherTimer dt = new DispatcherTimer()
         {
@@ -53,9 +53,16 @@ namespace SyveDex.View.SubWindows
             // configure chart axes
             chart.View.AxisY.Min = -1000;
             chart.View.AxisY.Max = 1000;
-            // add points at regular intervals in time
-            dt.Tick += (s, e) => Update();
+            // add points at regular intervals in time, only while the chart is shown, so a closed
+            // or replaced chart stops taking ticks
+            Loaded += (s, e) => { dt.Tick -= Tick; dt.Tick += Tick; };
+            Unloaded += (s, e) => dt.Tick -= Tick;
             dt.Start();
+        }
+
+        private void Tick(object sender, EventArgs e)
+        {
+            Update();
         }
 
         private void Update()

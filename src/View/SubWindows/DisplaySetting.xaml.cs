@@ -107,6 +107,7 @@ namespace SyveDex.View.SubWindows
 
             if (string.IsNullOrEmpty(IdTag))
             {
+                txtPoint.Text = displayPoint.ToString();
                 return;
             }
             // The meter's ID is the part of the tag after the first '-'. With no '-', IndexOf
@@ -189,15 +190,14 @@ namespace SyveDex.View.SubWindows
 
             double maximun = chart.chart.View.AxisY.Max;
             double minimun = chart.chart.View.AxisY.Min;
-            // Absolute values are taken before subtracting. For example, Max 30 and Min -30 give
-            // (30-30)/2 = 0 and a center of 30.
-            double spec_range = Math.Abs(maximun) - Math.Abs(minimun);
+            // Half the span around the midpoint, as for a meter. For example, Max 130 and Min 70
+            // give range 30 and center 100.
+            double spec_range = maximun - minimun;
             spec_range = spec_range / 2.0;
-            double spec_center = Math.Abs(maximun) - spec_range;
+            double spec_center = maximun - spec_range;
 
-            // The range result goes into the Center box and the center result into the Range box.
-            this.txtCenter.Text = spec_range.ToString();
-            this.txtRange.Text = spec_center.ToString();
+            this.txtCenter.Text = spec_center.ToString();
+            this.txtRange.Text = spec_range.ToString();
             this.txtPoint.Text = chart.nMaxPoints.ToString();
         }
 

@@ -61,8 +61,9 @@ namespace SyveDex.View.SubWindows
             displayComponent.Row3Definition.Height = new System.Windows.GridLength(4, System.Windows.GridUnitType.Star);
             displayComponent.Row4Definition.Height = new System.Windows.GridLength(1, System.Windows.GridUnitType.Star);
 
-            //resize indicate
-            tbChartValue.FontSize = tbChartValue.ActualHeight - 8;
+            //resize indicate; a value row of 8 px or less keeps the old size
+            if (tbChartValue.ActualHeight > 8)
+                tbChartValue.FontSize = tbChartValue.ActualHeight - 8;
         }
     }
 }
