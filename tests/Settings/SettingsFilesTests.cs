@@ -24,7 +24,7 @@ namespace SyveDex.Tests.Settings
                 xml.WriteApplicationSettingDataToXml(new XmlApplicationSetting { Lang = "zh-TW", chart_range = "40", chart_center = "5", chart_point = "30" },
                     XmlConstant.FOLDER_APPLICATION_PATH, "ApplicationSetting.xml");
                 XmlMainScreen mainScreen = new XmlMainScreen { Update = "3", LoggingUpdate = "Timer", OKId = "1011" };
-                mainScreen.SubWindows.Add(new XmlSubWindow { TypeIndex = 2, ViewIndex = 1, ListCH = { new XmlCH { ID = "1012" } } });
+                mainScreen.SubWindows.Add(new XmlSubWindow { TypeIndex = 2, ViewIndex = 1, X = 24, Y = 48, Width = 420, Height = 310, ListCH = { new XmlCH { ID = "1012" }, new XmlCH { ID = "" } } });
                 xml.WriteMainScreenDataToXml(mainScreen, XmlConstant.FOLDER_APPLICATION_PATH, "MainScreen.xml");
                 xml.WriteLoggingSettingDataToXml(new XmlLoggingSetting { PathSaveFile = "D:\\Logs", TypeFileExport = UtilityLogging.TypeFileExport.None, ListCH = { new XmlCH { ID = "1011" } } },
                     XmlConstant.FOLDER_LOGGING_SETTING_PATH, "LoggingSetting.xml");
@@ -36,7 +36,9 @@ namespace SyveDex.Tests.Settings
                 Assert.Equal("zh-TW", XmlStaticData.XmlApplicationSetting.Lang);
                 Assert.Equal("30", XmlStaticData.XmlApplicationSetting.chart_point);
                 Assert.Equal("Timer", XmlStaticData.XmlMainScreen.LoggingUpdate);
-                Assert.Equal("1012", XmlStaticData.XmlMainScreen.SubWindows.Single().ListCH.Single().ID);
+                XmlSubWindow subWindow = XmlStaticData.XmlMainScreen.SubWindows.Single();
+                Assert.Equal(new double[] { 2, 1, 24, 48, 420, 310 }, new double[] { subWindow.TypeIndex, subWindow.ViewIndex, subWindow.X, subWindow.Y, subWindow.Width, subWindow.Height });
+                Assert.Equal(new[] { "1012", "" }, subWindow.ListCH.Select(ch => ch.ID));
                 Assert.Equal(UtilityLogging.TypeFileExport.None, XmlStaticData.XmlLoggingSetting.TypeFileExport);
                 Assert.Equal("1011", XmlStaticData.XmlLoggingSetting.ListCH.Single().ID);
                 XmlCHArithmetic arithmetic = XmlStaticData.XmlModuleIFArithmeticsSettingList.Single().Arithmetics.Single();
