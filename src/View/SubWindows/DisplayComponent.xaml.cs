@@ -81,8 +81,6 @@ namespace SyveDex.View.SubWindows
                 StyleWindow styleWindow = parameter.ParentSubwindow;
                 ComponentIdex = styleWindow.grdItemsControl.ItemContainerGenerator.IndexFromContainer(TemplatedParent);
                 ComponentHost.Content = GetComponent(styleWindow, parameter.CorrespondingCH);
-                // A counter has nothing to set.
-                btnSetting.Visibility = ComponentHost.Content is Counter ? Visibility.Collapsed : Visibility.Visible;
             }
             catch (Exception ex)
             {
@@ -215,16 +213,28 @@ namespace SyveDex.View.SubWindows
         }
 
         /// <summary>
-        /// Opens DisplaySetting for the panel's meter or chart in a new MdiChild. Polling, the chart
-        /// timer and the sub-window layout stay paused until it is applied or closed.
+        /// A counter panel of a device channel opens the counter settings of that channel. A meter
+        /// or chart panel opens DisplaySetting in a new MdiChild; polling, the chart timer and the
+        /// sub-window layout stay paused until it is applied or closed.
         /// </summary>
+        [Obsolete]
         private void btnSetting_Click(object sender, RoutedEventArgs e)
         {
             try
             {
+                CH ch = DataContext as CH;
+                if (ComponentHost.Content is Counter)
+                {
+                    if (ch != null && !(ch is CHArithmetic) && !string.IsNullOrEmpty(ch.ID_IFEJForCH))
+                    {
+                        CounterSettingDialog dialog = new CounterSettingDialog(null, null, ch, true);
+                        ObjectListData.AddCounterSettingDialogOpen(dialog);
+                        dialog.Show();
+                    }
+                    return;
+                }
                 ResourceDictionary resource = XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(SplashScreen.LanguageTag);
                 MdiContainer container = ((MainScreen)Window.GetWindow(this)).ParentWindows.Container;
-                CH ch = DataContext as CH;
                 string id = ch != null ? ch.ID_IFEJForCH : "";
                 Meter meter = ComponentHost.Content as Meter;
                 DisplaySetting setting = meter != null ? new DisplaySetting(meter, DisplaySetting.COMPONENT_METER + id)
