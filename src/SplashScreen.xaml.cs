@@ -40,6 +40,7 @@ namespace SyveDex
             {
                 XMLHelper.Instance.LoadXmlStaticData();
                 LanguageTag = ChooseLanguage(XmlStaticData.XmlApplicationSetting.Lang, CultureInfo.CurrentCulture.Name);
+                XmlStaticData.XmlApplicationSetting.Lang = LanguageTag;
                 DropdownListDataHelper.GetInitDefaultComboboxs();
                 ThreadCheckUSB.Start();
             }

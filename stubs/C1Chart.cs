@@ -11,24 +11,19 @@ using System.Windows.Media;
 
 namespace C1.WPF.C1Chart
 {
-    public enum ChartType { Line, XYPlot }
+    public enum ChartType { XYPlot }
 
-    /// <summary>A series whose Y values are read from each item of the chart's ItemsSource.</summary>
-    public class DataSeries
+    /// <summary>A series whose X and Y values are read from each item of the chart's ItemsSource.</summary>
+    public class XYDataSeries
     {
-        public DataSeries()
+        public XYDataSeries()
         {
             ConnectionStrokeThickness = 1;
         }
 
+        public Binding XValueBinding { get; set; }
         public Binding ValueBinding { get; set; }
         public double ConnectionStrokeThickness { get; set; }
-    }
-
-    /// <summary>A series that also reads its X values from the items; plain series use the item index.</summary>
-    public class XYDataSeries : DataSeries
-    {
-        public Binding XValueBinding { get; set; }
     }
 
     public class ChartData
@@ -39,11 +34,11 @@ namespace C1.WPF.C1Chart
         internal ChartData(C1Chart owner)
         {
             this.owner = owner;
-            Children = new ObservableCollection<DataSeries>();
+            Children = new ObservableCollection<XYDataSeries>();
             Children.CollectionChanged += OnChanged;
         }
 
-        public ObservableCollection<DataSeries> Children { get; private set; }
+        public ObservableCollection<XYDataSeries> Children { get; private set; }
 
         public IEnumerable ItemsSource
         {
@@ -105,7 +100,6 @@ namespace C1.WPF.C1Chart
     /// <summary>Draws each series as a line inside a frame, Y scaled by View.AxisY and X by the data range.</summary>
     public class C1Chart : FrameworkElement
     {
-        static readonly Brush[] Palette = { Brushes.RoyalBlue, Brushes.OrangeRed, Brushes.SeaGreen, Brushes.DarkOrchid };
         static readonly Pen FramePen = new Pen(Brushes.Gray, 1);
         ChartType chartType;
         int updating;
@@ -153,7 +147,7 @@ namespace C1.WPF.C1Chart
             var lines = new List<List<Point>>();
             double x0 = double.PositiveInfinity, x1 = double.NegativeInfinity;
             double y0 = double.PositiveInfinity, y1 = double.NegativeInfinity;
-            foreach (DataSeries series in Data.Children)
+            foreach (XYDataSeries series in Data.Children)
             {
                 List<Point> points = ReadPoints(series);
                 lines.Add(points);
@@ -203,23 +197,20 @@ namespace C1.WPF.C1Chart
                     }
                 }
                 geometry.Freeze();
-                dc.DrawGeometry(null, new Pen(Palette[i % Palette.Length], Data.Children[i].ConnectionStrokeThickness), geometry);
+                dc.DrawGeometry(null, new Pen(Brushes.RoyalBlue, Data.Children[i].ConnectionStrokeThickness), geometry);
             }
             dc.Pop();
         }
 
-        List<Point> ReadPoints(DataSeries series)
+        List<Point> ReadPoints(XYDataSeries series)
         {
             var points = new List<Point>();
             if (Data.ItemsSource == null)
                 return points;
-            var xy = series as XYDataSeries;
-            int index = 0;
             foreach (object item in Data.ItemsSource)
             {
-                double x = xy != null ? ReadValue(item, xy.XValueBinding) : index;
+                double x = ReadValue(item, series.XValueBinding);
                 double y = ReadValue(item, series.ValueBinding);
-                index++;
                 if (!double.IsNaN(x) && !double.IsInfinity(x) && !double.IsNaN(y) && !double.IsInfinity(y))
                     points.Add(new Point(x, y));
             }

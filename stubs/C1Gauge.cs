@@ -146,7 +146,7 @@ namespace C1.WPF.Gauge
             dc.DrawGeometry(null, pen, geometry);
         }
 
-        /// <summary>Keeps the parts as logical children of the gauge and redraws when the list changes.</summary>
+        /// <summary>Keeps the parts as logical children of the gauge and redraws when one is added.</summary>
         sealed class ItemCollection : Collection<FrameworkElement>
         {
             readonly C1RadialGauge owner;
@@ -160,29 +160,6 @@ namespace C1.WPF.Gauge
             {
                 base.InsertItem(index, item);
                 owner.AddLogicalChild(item);
-                owner.InvalidateVisual();
-            }
-
-            protected override void SetItem(int index, FrameworkElement item)
-            {
-                owner.RemoveLogicalChild(this[index]);
-                base.SetItem(index, item);
-                owner.AddLogicalChild(item);
-                owner.InvalidateVisual();
-            }
-
-            protected override void RemoveItem(int index)
-            {
-                owner.RemoveLogicalChild(this[index]);
-                base.RemoveItem(index);
-                owner.InvalidateVisual();
-            }
-
-            protected override void ClearItems()
-            {
-                foreach (FrameworkElement item in this)
-                    owner.RemoveLogicalChild(item);
-                base.ClearItems();
                 owner.InvalidateVisual();
             }
         }

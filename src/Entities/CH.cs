@@ -49,7 +49,7 @@ namespace SyveDex.Entities
         public string Unit { get; set; }
         public string GaugeResolution { get; set; }
         /// <summary>
-        /// Set from bit 0 (no channel communication) of the status field of each reply.
+        /// Set when any of bits 0 to 5 (0x3F) of the status field of a reply is set.
         /// </summary>
         public bool ErrorDataC_8 { get; set; }
         #endregion

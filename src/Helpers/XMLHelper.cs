@@ -38,8 +38,8 @@ namespace SyveDex.Helpers
         #region Read and write
 
         /// <summary>
-        /// Writes data to folder\name, adding ".xml" when missing and, for templates, the prefix
-        /// of their kind. The file is UTF-16 as its XML declaration says.
+        /// Writes data to folder\name, adding ".xml" when missing; a template's file is the prefix
+        /// of its kind, its name and ".xml". The file is UTF-16 as its XML declaration says.
         /// </summary>
         public void WriteGenericDataToXml<T>(T data, string folder, string name)
         {
@@ -48,11 +48,8 @@ namespace SyveDex.Helpers
                 Directory.CreateDirectory(folder);
             }
             string prefix = GetTemplatePrefix(typeof(T));
-            if (!name.StartsWith(prefix))
-            {
-                name = prefix + name;
-            }
-            if (!name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
+            name = prefix + name;
+            if (prefix.Length > 0 || !name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
             {
                 name += ".xml";
             }
@@ -272,7 +269,7 @@ namespace SyveDex.Helpers
         /// </summary>
         private void DeleteTemplate(string folder, string prefix, string name)
         {
-            string path = Path.Combine(folder, (name.StartsWith(prefix) ? name : prefix + name) + ".xml");
+            string path = Path.Combine(folder, prefix + name + ".xml");
             if (!File.Exists(path))
             {
                 throw new FileNotFoundException(path);

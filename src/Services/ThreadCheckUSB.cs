@@ -95,7 +95,8 @@ namespace SyveDex.Services
                 SerialPortIFParity = Parity.None,
                 SerialPortIFStopBits = StopBits.One
             };
-            ModuleIF saved = listModuleIFReadXML.FirstOrDefault(m => m.ISerialNo == moduleIF.ISerialNo);
+            // The unit's file as it is now: the IF unit dialog or a disconnect may have rewritten it.
+            ModuleIF saved = XMLHelper.Instance.GetIFDeviceFromXmlData(moduleIF.ISerialNo, false);
             if (saved != null)
             {
                 moduleIF.Name = saved.Name;

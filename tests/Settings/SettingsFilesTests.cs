@@ -57,7 +57,8 @@ namespace SyveDex.Tests.Settings
 
                 XMLHelper.Instance.LoadXmlStaticData();
 
-                Assert.Equal("en-US", XmlStaticData.XmlApplicationSetting.Lang);
+                // Without a saved language the start chooses it from the PC's culture.
+                Assert.Null(XmlStaticData.XmlApplicationSetting.Lang);
                 Assert.Null(XmlStaticData.XmlMainScreen.LoggingUpdate);
                 Assert.Null(XmlStaticData.XmlLoggingSetting.PathSaveFile);
                 Assert.Empty(XmlStaticData.XmlModuleIFArithmeticsSettingList.Single().Arithmetics);
@@ -125,6 +126,14 @@ namespace SyveDex.Tests.Settings
                 Exception refused = Assert.Throws<Exception>(() => xml.ImportXmlEJCounterFromXmlFile(exported, "EJ_Shaft.xml"));
                 Assert.Equal("Deserialize", refused.Message);
                 Assert.Empty(xml.GetEJcouterTemplateListFromXmlData());
+
+                // Every name gets its own prefixed file, which delete finds again.
+                foreach (string name in new[] { "EJ_B", "B", "x.xml" })
+                {
+                    xml.WriteGenericDataToXml(new XmlEJCounter { Name = name }, XmlConstant.FOLDER_EJCOUNTER_TEMPLATE_PATH, name);
+                }
+                xml.DeleteEjcounterTemplateByName("x.xml");
+                Assert.Equal(new[] { "B", "EJ_B" }, XmlStaticData.XmlEJCountersList.Select(t => t.Name));
             }
         }
     }

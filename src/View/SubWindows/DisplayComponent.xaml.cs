@@ -15,8 +15,8 @@ namespace SyveDex.View.SubWindows
 {
     /// <summary>
     /// One panel of a StyleWindow: the selector of its channel and the Counter, Meter or Chart of
-    /// its CH (the DataContext) by CH.ComponentType. A meter or chart panel opens DisplaySetting for
-    /// its range, centre and points.
+    /// its CH (the DataContext) by the StyleWindow's type. A meter or chart panel of a channel opens
+    /// DisplaySetting for its range, centre and points.
     /// </summary>
     public partial class DisplayComponent : UserControl
     {
@@ -96,7 +96,8 @@ namespace SyveDex.View.SubWindows
         private UserControl GetComponent(StyleWindow styleWindow, CH ch)
         {
             Dictionary<int, UserControl> built = BuiltComponents.GetValue(styleWindow, w => new Dictionary<int, UserControl>());
-            string type = ch.ComponentType == "Meter" || ch.ComponentType == "Chart" ? ch.ComponentType : "Counter";
+            // The CH is shared by every sub-window that shows it, so the type is the window's own.
+            string type = styleWindow.CPType == "Meter" || styleWindow.CPType == "Chart" ? styleWindow.CPType : "Counter";
             UserControl control;
             if (built.TryGetValue(ComponentIdex, out control))
             {
@@ -214,8 +215,8 @@ namespace SyveDex.View.SubWindows
 
         /// <summary>
         /// A counter panel of a device channel opens the counter settings of that channel. A meter
-        /// or chart panel opens DisplaySetting in a new MdiChild; polling, the chart timer and the
-        /// sub-window layout stay paused until it is applied or closed.
+        /// or chart panel of a channel opens DisplaySetting in a new MdiChild; polling, the chart
+        /// timer and the sub-window layout stay paused until it is applied or closed.
         /// </summary>
         [Obsolete]
         private void btnSetting_Click(object sender, RoutedEventArgs e)
@@ -233,12 +234,16 @@ namespace SyveDex.View.SubWindows
                     }
                     return;
                 }
+                // A panel without a channel has no display setting.
+                if (ch == null || string.IsNullOrEmpty(ch.ID_IFEJForCH))
+                {
+                    return;
+                }
                 ResourceDictionary resource = XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(SplashScreen.LanguageTag);
                 MdiContainer container = ((MainScreen)Window.GetWindow(this)).ParentWindows.Container;
-                string id = ch != null ? ch.ID_IFEJForCH : "";
                 Meter meter = ComponentHost.Content as Meter;
-                DisplaySetting setting = meter != null ? new DisplaySetting(meter, DisplaySetting.COMPONENT_METER + id)
-                                                       : new DisplaySetting(ComponentHost.Content as Chart, DisplaySetting.COMPONENT_CHART + id);
+                DisplaySetting setting = meter != null ? new DisplaySetting(meter, DisplaySetting.COMPONENT_METER + ch.ID_IFEJForCH)
+                                                       : new DisplaySetting(ComponentHost.Content as Chart, DisplaySetting.COMPONENT_CHART + ch.ID_IFEJForCH);
                 MdiChild child = new MdiChild
                 {
                     Title = resource["251_SubWindow_04"].ToString(),

@@ -291,6 +291,8 @@ namespace SyveDex.View.SubWindows
             }
             // 更新
             UpdateListComponentInfo();
+            // The chosen channel's panel takes this window's cell size.
+            CallResize();
         }
 
         private void StyleWindows_Unload(object sender, RoutedEventArgs e)

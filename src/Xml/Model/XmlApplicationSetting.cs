@@ -5,7 +5,7 @@ namespace SyveDex.Xml.Model
     /// </summary>
     public class XmlApplicationSetting
     {
-        public string Lang { get; set; } = "en-US";
+        public string Lang { get; set; }
         public string chart_range { get; set; }
         public string chart_center { get; set; }
         public string chart_point { get; set; }
