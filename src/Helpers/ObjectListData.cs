@@ -219,11 +219,11 @@ namespace SyveDex.Helpers
                     {
                         if (item.Key == keyValueList[i].Key)
                         {
-                            // The list is sorted after the match is found, so the returned element
-                            // is whatever now sits at index i, which may no longer be the matching
-                            // item.
+                            // The matching item is kept before sorting, which may move it from
+                            // index i.
+                            CboKeyValue found = keyValueList[i];
                             SortObservableCollectionByKey(ref keyValueList);
-                            return keyValueList[i];
+                            return found;
                         }
                     }
                 }

@@ -72,7 +72,7 @@ namespace SyveDex.Helpers
         public const double MM_5UM_MAX = 19999.995;
         public const double MM_1UM_MAX = 19999.999;
         public const double MM_0_5UM_MAX = 9999.9995;
-        public const double MM_0_1UM_MAX = 9999.9991;
+        public const double MM_0_1UM_MAX = 9999.9999;
 
         public const double IN_5UM_STEP = 0.0002;
         public const double IN_1UM_STEP = 0.00005;

@@ -97,10 +97,13 @@ namespace SyveDex.Models
                 // are kept.
                 if (moduleIF.ListEJCounter != null && moduleIF.ListEJCounter.Count > 0)
                 {
+                    // The old IDs are this module's own counters, as every module shares this
+                    // instance.
+                    arrayCounterIDOld = moduleIF.ListEJCounter.Select(ej => ej.EJCounterID).ToArray();
                     if (arrayCounterIDOld != null)
                     {
-                        // Pairs old and new IDs by position. Add throws on a duplicate old ID, for
-                        // example two empty entries, and that exception is rethrown to the caller.
+                        // Pairs old and new IDs by position. Add throws on a duplicate old ID, and
+                        // that exception is rethrown to the caller.
                         keyValuePairs.Clear();
                         for (int i = 0; i < arrayCounterIDOld.Length; i++)
                         {
@@ -160,38 +163,36 @@ namespace SyveDex.Models
                     {
                         foreach (var item in keyValuePairs)
                         {
-                            // arrayCounterIDOld[i] must exist for each counter, so the old array
-                            // is expected to be at least as long as ListEJCounter.
+                            // arrayCounterIDOld holds the ID of each counter of this module.
                             if (arrayCounterIDOld[i].Equals(item.Key))
                             {
                                 moduleIF.ListEJCounter[i].EJCounterID = item.Value;
                                 break;
                             }
                         }
-                        foreach (CH ch in MainScreenViewModel.listChAndCHArithmetics)
+                    }
+                    // Channels and subwindows are renamed once, after all counters, so an ID
+                    // renamed to another old ID is not renamed again.
+                    foreach (CH ch in MainScreenViewModel.listChAndCHArithmetics)
+                    {
+                        // The exact type-name match skips subclasses of CH, so only plain
+                        // channels are renamed.
+                        if (ch.GetType().Name.Equals(nameof(CH)))
                         {
-                            // The exact type-name match skips subclasses of CH, so only plain
-                            // channels are renamed.
-                            if (ch.GetType().Name.Equals(nameof(CH)))
+                            foreach (var item in keyValuePairs)
                             {
-                                foreach (var item in keyValuePairs)
+                                // A four-character ID is the module ID, then the two-character
+                                // counter ID, then the one-digit channel, e.g. "1012"; only
+                                // channels of this module are renamed, and only characters 1 and 2.
+                                if (ch.ID_IFEJForCH.Length == 4 && ch.ID_IFEJForCH.Substring(0, 1) == moduleIF.IFModuleID && ch.ID_IFEJForCH.Substring(1, 2).Equals(item.Key))
                                 {
-                                    // A four-character ID is the module ID, then the two-character
-                                    // counter ID, then the one-digit channel, e.g. "1012";
-                                    // characters 1 and 2 hold the counter ID. Replace swaps every
-                                    // occurrence of that pair, not only the one at position 1.
-                                    if (ch.ID_IFEJForCH.Length == 4 && ch.ID_IFEJForCH.Substring(1, 2).Equals(item.Key))
-                                    {
-                                        ch.ID_IFEJForCH = ch.ID_IFEJForCH.Replace(ch.ID_IFEJForCH.Substring(1, 2), item.Value);
-                                        break;
-                                    }
+                                    ch.ID_IFEJForCH = ch.ID_IFEJForCH.Substring(0, 1) + item.Value + ch.ID_IFEJForCH.Substring(3);
+                                    break;
                                 }
                             }
                         }
-                        // Runs once per counter, so subwindow IDs are remapped again on every pass
-                        // of the outer loop.
-                        UpdateListComponentSubwindow();
                     }
+                    UpdateListComponentSubwindow(moduleIF);
                 }
             }
             catch (Exception ex)
@@ -205,7 +206,7 @@ namespace SyveDex.Models
         /// <summary>
         /// Phương thức Update DIspla COmponent
         /// </summary>
-        private void UpdateListComponentSubwindow()
+        private void UpdateListComponentSubwindow(ModuleIF moduleIF)
         {
 
             if (MainScreen.ListComponentInfo == null)
@@ -223,9 +224,9 @@ namespace SyveDex.Models
                         {
                             // Uses the same four-character module, counter, channel layout as the
                             // channel IDs above.
-                            if (m.IF_ID.Length == 4 && m.IF_ID.Substring(1, 2).Equals(item.Key))
+                            if (m.IF_ID.Length == 4 && m.IF_ID.Substring(0, 1) == moduleIF.IFModuleID && m.IF_ID.Substring(1, 2).Equals(item.Key))
                             {
-                                m.IF_ID = m.IF_ID.Replace(m.IF_ID.Substring(1, 2), item.Value);
+                                m.IF_ID = m.IF_ID.Substring(0, 1) + item.Value + m.IF_ID.Substring(3);
                                 break;
                             }
                         }

@@ -15,7 +15,7 @@ namespace SyveDex.Utilities
         {
             try
             {
-                fileName = "";
+                fileName = fileName ?? "";
 
                 ResourceDictionary resource = XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(SplashScreen.LanguageTag);
                 string msg = string.Empty;

@@ -84,21 +84,20 @@ namespace SyveDex.View
             SyveDex.SplashScreen.LanguageTag = tag;
             try
             {
+                //EJ Check Point
+                //GA_025_QA-093_Issue-002
+                if (!string.IsNullOrEmpty(this.txtDisplayPoint.Text.Trim()) && Convert.ToDouble(this.txtDisplayPoint.Text.Trim()) > 200)
+                {
+
+                    MessageBox.Show(XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(this.langTag)["Input_Invalid"].ToString(),
+                    "",
+                    MessageBoxButton.OK,
+                    MessageBoxImage.Warning);
+
+                    return;
+                }
                 if (!string.IsNullOrEmpty(this.txtDisplayRange.Text))
                 {
-                    //EJ Check Point
-                    //GA_025_QA-093_Issue-002
-                    if (!string.IsNullOrEmpty(this.txtDisplayPoint.Text.Trim()) && Convert.ToDouble(this.txtDisplayPoint.Text.Trim()) > 200)
-                    {
-
-                        MessageBox.Show(XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(this.langTag)["Input_Invalid"].ToString(),
-                        "",
-                        MessageBoxButton.OK,
-                        MessageBoxImage.Warning);
-
-                        return;
-                    }
-
                     rangeVal = StringDataConverter.ToDecimal2(this.txtDisplayRange.Text.Trim());
                     // Range is stored as its absolute value, e.g. -40 is saved as 40.
                     rangeVal = Math.Abs(rangeVal);

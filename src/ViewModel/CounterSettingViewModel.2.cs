@@ -215,9 +215,8 @@ namespace SyveDex.ViewModel
             string ch2Name = this.TxtCH2_name;
             var oldCountValue = Utility.GetValueCount();
 
-            // Returns false when validation fails, and then no success message is shown. It
-            // returns true when validation passes, even if sending the command threw and was
-            // logged.
+            // Returns false when validation fails or sending the command threw, and then no
+            // success message is shown.
             var sucess = CHPresetSetting(chName);
 
             //we must keep name when refresh data
@@ -273,11 +272,11 @@ namespace SyveDex.ViewModel
                         }
                         catch (Exception ex)
                         {
+                            validCH1 = false;
                             _logger.Error("Error " + ex.Message);
                         }
                     }
-                    // Returns the validation result, not the send result; an exception while
-                    // sending is logged and still returns true.
+                    // False when validation failed or sending threw.
                     return validCH1;
 
                 case CH2_NAME:
@@ -310,6 +309,7 @@ namespace SyveDex.ViewModel
                         }
                         catch (Exception ex)
                         {
+                            validCH2 = false;
                             _logger.Error("Error " + ex.Message);
                         }
 
@@ -339,9 +339,8 @@ namespace SyveDex.ViewModel
             string ch2Name = this.TxtCH2_name;
             var oldCountValue = Utility.GetValueCount();
 
-            // The result is discarded, so the success message appears even when the send failed or
-            // no peak mode was selected.
-            CHPeakSetting(chName);
+            // The success message appears only when the command was sent.
+            var sucess = CHPeakSetting(chName);
             //after send to device done and then read new data and refresh to screen
             //but we need to wait machine process data for peak setting
             System.Threading.Thread.Sleep(1000);
@@ -356,7 +355,10 @@ namespace SyveDex.ViewModel
 
 
             Mouse.OverrideCursor = null;
-            MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "CounterSettingApplySettingSuccess"), "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+            if (sucess)
+            {
+                MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "CounterSettingApplySettingSuccess"), "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+            }
         }
 
         private bool CHPeakSetting(string chName)
@@ -372,8 +374,7 @@ namespace SyveDex.ViewModel
                     {
 
                         // With no peak mode selected nothing is sent and the result is false; the
-                        // caller ignores this result and still refreshes and shows the success
-                        // message.
+                        // caller still refreshes but shows no success message.
                         if (this.CmbCH1_PeakMode_selected != null)
                         {
                             string cmdCHPeak_ch1 = "SPK,0{0}1,{1}";

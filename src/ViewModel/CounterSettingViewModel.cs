@@ -843,9 +843,14 @@ namespace SyveDex.ViewModel
 
         private void CloseWindow(Window window)
         {
-            // Runs only once, after a successful opening signal. Clearing the flag first stops a
-            // second close from sending the command again.
-            if (isLedOn)
+            // The closing command runs only once, after a successful opening signal. Clearing the
+            // flag first stops a second close from sending the command again; without it the
+            // window just closes, and its Closing handler resumes polling.
+            if (!isLedOn)
+            {
+                window.Close();
+            }
+            else
             {
                 try
                 {

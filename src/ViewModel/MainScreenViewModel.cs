@@ -35,6 +35,8 @@ namespace SyveDex.ViewModel
     public class MainScreenViewModel : BaseViewModel
     {
         private bool _Measuring;
+        // Counts the started logging runs, so a run replaced by a restart ends.
+        private int loggingRun;
         public static bool CheckMeasuring;
 
         #region Fields
@@ -692,7 +694,9 @@ namespace SyveDex.ViewModel
                             }
                             // The logging loop runs on a worker task and keeps the CSV stream open
                             // until Measuring turns false. Measuring is set from the UI thread and
-                            // read here without a lock, so the loop only stops on its next pass.
+                            // read here without a lock, so the loop only stops on its next pass; a
+                            // restart before that pass ends it too, as a new run has begun.
+                            var run = ++loggingRun;
                             var withoutAwait = Task.Factory.StartNew(() =>
                             {
                                 using (StreamWriter sw = new StreamWriter(urlSave, true))
@@ -708,7 +712,7 @@ namespace SyveDex.ViewModel
                                         // order always, timer, OK. If none of them applies, for
                                         // example OK mode while the channel is not judged OK, the
                                         // loop spins with no sleep.
-                                        while (Measuring)
+                                        while (Measuring && run == loggingRun)
                                         {
                                             try
                                             {
@@ -760,6 +764,12 @@ namespace SyveDex.ViewModel
                                                 _logger.Error(ex.Message);
                                             }
                                         }
+                                        // A run replaced by a restart leaves its file in the
+                                        // logging folder and the buttons to the new run.
+                                        if (run != loggingRun)
+                                        {
+                                            return;
+                                        }
                                         Application.Current.Dispatcher.Invoke((Action)(() =>
                                         {
                                             Mouse.OverrideCursor = null;
@@ -776,7 +786,7 @@ namespace SyveDex.ViewModel
                                                 try
                                                 {
                                                     System.Windows.Forms.SaveFileDialog sf = new System.Windows.Forms.SaveFileDialog();
-                                                    sf.Filter = "CSV file (.csv)|.csv| All Files (.)|.";
+                                                    sf.Filter = "CSV file (.csv)|*.csv| All Files (.)|*.*";
                                                     if (sf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                                                     {
                                                         File.Copy(urlSave, sf.FileName, true);
@@ -831,8 +841,8 @@ namespace SyveDex.ViewModel
                             Mouse.OverrideCursor = null;
                         }));
                         // Key-mode flush on stop: nothing is written unless at least one key press
-                        // succeeded while measuring. The buffered list is cleared afterwards, so
-                        // its rows never carry over to the next run.
+                        // succeeded while measuring. The buffered list is cleared once written, so
+                        // only rows that could not be written carry over to the next stop.
                         if (IsCheckKey)
                         {
                             if (inputCheckKey)
@@ -880,7 +890,7 @@ namespace SyveDex.ViewModel
                                                         {
                                                             System.Windows.Forms.SaveFileDialog sf = new System.Windows.Forms.SaveFileDialog();
                                                             sf.Filter =
-                                                                "CSV file (.csv)|.csv| All Files (.)|.";
+                                                                "CSV file (.csv)|*.csv| All Files (.)|*.*";
                                                             if (sf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                                                             {
                                                                 File.Copy(urlSave, sf.FileName, true);
@@ -906,6 +916,7 @@ namespace SyveDex.ViewModel
                                     catch (Exception ex)
                                     {
                                         _logger.Error("ListExportCSVByCheckKey " + ex.Message);
+                                        return;
                                     }
                                 }
                                 inputCheckKey = false;
@@ -1009,7 +1020,10 @@ namespace SyveDex.ViewModel
                                     // StartCaculationCHA then blanks its values and its name-block
                                     // entries.
                                     ListArthmeticCHSetting.RemoveAt(selectedIndex);
-                                    ListArthmeticCHDelete.Add(selectedItem);
+                                    lock (ListArthmeticCHDelete)
+                                    {
+                                        ListArthmeticCHDelete.Add(selectedItem);
+                                    }
                                     // Only the first entry with a matching ID is removed from the
                                     // combined channel list.
                                     for (var i = 0; i < listChAndCHArithmetics.Count; i++)
@@ -1089,8 +1103,7 @@ namespace SyveDex.ViewModel
                 if (loggingCSV.NameBlock1 != null)
                 {
                     int offset = 0;
-                    // string.Replace and Insert return new strings. These results are not assigned
-                    // back, so the NameBlock values stay as they were.
+                    // StringBuilder.Replace and Insert change the block in place.
                     loggingCSV.NameBlock1.Replace(",", "");
                     loggingCSV.NameBlock1.Replace(cHArithmeticDelete.ID_IFEJForCH, "");
                     int length = loggingCSV.NameBlock1.Length;
@@ -1194,17 +1207,21 @@ namespace SyveDex.ViewModel
                         {
                             if (ListArthmeticCHDelete != null)
                             {
-                                foreach (var cHArithmeticDelete in ListArthmeticCHDelete)
+                                // Locked as the delete command adds to it from the UI thread.
+                                lock (ListArthmeticCHDelete)
                                 {
-                                    // A deleted channel is marked with the value "No CH" and has
-                                    // its name and peak mode cleared, so any view still bound to
-                                    // it shows it as gone.
-                                    cHArithmeticDelete.ValueCount = "No CH";
-                                    cHArithmeticDelete.Name = string.Empty;
-                                    cHArithmeticDelete.Peakmode = string.Empty;
-                                    DeleteNameBlock(cHArithmeticDelete, loggingCSV);
+                                    foreach (var cHArithmeticDelete in ListArthmeticCHDelete)
+                                    {
+                                        // A deleted channel is marked with the value "No CH" and has
+                                        // its name and peak mode cleared, so any view still bound to
+                                        // it shows it as gone.
+                                        cHArithmeticDelete.ValueCount = "No CH";
+                                        cHArithmeticDelete.Name = string.Empty;
+                                        cHArithmeticDelete.Peakmode = string.Empty;
+                                        DeleteNameBlock(cHArithmeticDelete, loggingCSV);
+                                    }
+                                    ListArthmeticCHDelete.Clear();
                                 }
-                                ListArthmeticCHDelete.Clear();
                             }
                             if (ListArthmeticCHSetting != null && ListArthmeticCHSetting.Count > 0)
                             {

@@ -1,6 +1,7 @@
 using SyveDex.Entities;
 using SyveDex.Services;
 using SyveDex.Utilities;
+using SyveDex.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,6 +85,32 @@ namespace SyveDex.Tests.Devices
             Assert.Equal("-0.2000", ch1.S4);
             Assert.Equal("02", ch1.Peakmode);
             Assert.Equal("01", ch1.HOLD);
+        }
+
+        [Fact]
+        public void NewCounterIdsRenameOnlyTheirOwnUnitsCountersAndChannels()
+        {
+            ModuleIF first = NewModule();
+            ModuleIF second = NewModule();
+            second.IFModuleID = "2";
+            Reply(first, "FNM,00x0,0,2,00", "FCI,00x0,0,0111FFFFFFFFFFFF,00",
+                "GCT,0011,0,+2147483647,00", "GCT,0012,0,+2147483647,00", "GCT,0111,0,+2147483647,00", "GCT,0112,0,+2147483647,00");
+            Reply(second, "FNM,00x0,0,2,00", "FCI,00x0,0,0104FFFFFFFFFFFF,00",
+                "GCT,0011,0,+2147483647,00", "GCT,0012,0,+2147483647,00", "GCT,0041,0,+2147483647,00", "GCT,0042,0,+2147483647,00");
+            List<CH> channels = first.ListEJCounter.Concat(second.ListEJCounter).SelectMany(ej => ej.ListCH).ToList();
+            channels.ForEach(MainScreenViewModel.listChAndCHArithmetics.Add);
+            try
+            {
+                // A chain: 01 becomes 11 and 11 becomes 12, on the first unit only.
+                Reply(first, "FCI,00x0,0,1112FFFFFFFFFFFF,00");
+
+                Assert.Equal(new[] { "11", "12" }, first.ListEJCounter.Select(ej => ej.EJCounterID));
+                Assert.Equal(new[] { "1111", "1112", "1121", "1122", "2011", "2012", "2041", "2042" }, channels.Select(ch => ch.ID_IFEJForCH));
+            }
+            finally
+            {
+                channels.ForEach(ch => MainScreenViewModel.listChAndCHArithmetics.Remove(ch));
+            }
         }
 
         [Theory]

@@ -334,8 +334,8 @@ namespace SyveDex.View.SubWindows
                 if (componentSelected == COMPONENT_METER)
                 {
                     // A point count below 3 for a meter gets its own message before anything is
-                    // applied.
-                    if (System.Convert.ToInt32(txtPoint.Text.Trim()) < 3)
+                    // applied; a blank box keeps the default.
+                    if (!string.IsNullOrEmpty(txtPoint.Text.Trim()) && System.Convert.ToInt32(txtPoint.Text.Trim()) < 3)
                     {
                         MessageBox.Show(resource["Meter_DisplayPoint_Invalid"].ToString(), "", MessageBoxButton.OK, MessageBoxImage.Warning);
                         return;
