@@ -362,12 +362,12 @@ namespace SyveDex.Helpers
 
         {
             // The three numbers are handed unchanged to the resource helper. Their meaning as a
-            // key range and default lies in that helper, so they must match the resource
+            // key range and suffix lies in that helper, so they must match the resource
             // dictionary entries with this prefix.
             int startKey = 83;
-            int count = 84;
-            int amountDefault = 27;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_01_key_protect, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 84;
+            int suffix = 27;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_01_key_protect, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
 
@@ -376,31 +376,31 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 86;
-            int count = 93;
-            int amountDefault = 29;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_03_display_mode, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 93;
+            int suffix = 29;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_03_display_mode, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         //4. Resolution
         private static void GetParam_04_resolution_MM_Parameters()
         {
             // The MM and IN resolution lists use neighbouring key ranges, 59 to 62 and 64 to 67.
             int startKey = 59;
-            int count = 62;
-            int amountDefault = 14;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_04_resolution_MM_parameters, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 62;
+            int suffix = 14;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_04_resolution_MM_parameters, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
             // Second call with identical arguments, so the template starts with the same content
             // as the list above.
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_04_resolution_MM_parameters_Template, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_04_resolution_MM_parameters_Template, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         private static void GetParam_04_resolution_IN_Parameters()
         {
             int startKey = 64;
-            int count = 67;
-            // Unlike the other prefix lists, this default value lies outside the key range, 64 to
+            int endKey = 67;
+            // Unlike the other prefix lists, this suffix lies outside the key range, 64 to
             // 67.
-            int amountDefault = 162;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_04_resolution_IN_parameters, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_04_resolution_IN_parameters_Template, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int suffix = 162;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_04_resolution_IN_parameters, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_04_resolution_IN_parameters_Template, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         //5. Detect function
@@ -408,43 +408,43 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 79;
-            int count = 80;
-            int amountDefault = 24;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_05_detect_function, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 80;
+            int suffix = 24;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_05_detect_function, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         //6. Count Direction
         private static void GetParam_06_countDirection_A_Parameters()
 
         {
             int startKey = 69;
-            int count = 70;
-            int amountDefault = 18;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_06_count_direction_A_parameters, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 70;
+            int suffix = 18;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_06_count_direction_A_parameters, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         private static void GetParam_06_countDirection_B_Parameters()
 
         {
             int startKey = 71;
-            int count = 72;
-            int amountDefault = 19;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_06_count_direction_B_parameters, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 72;
+            int suffix = 19;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_06_count_direction_B_parameters, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         //7. Origin Direction
         private static void GetParam_07_originDirection_A_Parameters()
 
         {
             int startKey = 74;
-            int count = 75;
-            int amountDefault = 21;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_07_origin_direction_A_parameters, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 75;
+            int suffix = 21;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_07_origin_direction_A_parameters, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         private static void GetParam_07_originDirection_B_Parameters()
 
         {
             int startKey = 76;
-            int count = 77;
-            int amountDefault = 22;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_07_origin_direction_B_parameters, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 77;
+            int suffix = 22;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_07_origin_direction_B_parameters, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         //8. Tolerance Judmg Setting
         private static void GetParam_08_tolerance_jud_setting()
@@ -453,27 +453,27 @@ namespace SyveDex.Helpers
             // A span of two, 108 to 110, as in the display mode, origin re-detection, smoothing
             // and speed sample lists. The others mostly span one.
             int startKey = 108;
-            int count = 110;
-            int amountDefault = 39;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_08_tolerance_jud_setting, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 110;
+            int suffix = 39;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_08_tolerance_jud_setting, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         //9. Display at start
         private static void GetParam_09_display_at_start()
 
         {
             int startKey = 95;
-            int count = 96;
-            int amountDefault = 31;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_09_display_at_start, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 96;
+            int suffix = 31;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_09_display_at_start, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         //10. Err output at all GO
         private static void GetParam_10_err_all_go()
 
         {
             int startKey = 128;
-            int count = 129;
-            int amountDefault = 52;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_10_err_all_go, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 129;
+            int suffix = 52;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_10_err_all_go, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         //11. CH Coupling Selection
@@ -481,18 +481,18 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 138;
-            int count = 139;
-            int amountDefault = 58;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_11_CH_coupling_selection, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 139;
+            int suffix = 58;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_11_CH_coupling_selection, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         //12. Origin re-detection
         private static void GetParam_12_originRedetection()
 
         {
             int startKey = 131;
-            int count = 133;
-            int amountDefault = 54;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_12_origin_redetection, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 133;
+            int suffix = 54;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_12_origin_redetection, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         //13 Preset(IO));
@@ -500,9 +500,9 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 141;
-            int count = 142;
-            int amountDefault = 60;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_13_preset_IO, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 142;
+            int suffix = 60;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_13_preset_IO, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         //14. CH affected clear
@@ -510,9 +510,9 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 135;
-            int count = 136;
-            int amountDefault = 56;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_14_ch_affected_clear, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 136;
+            int suffix = 56;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_14_ch_affected_clear, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         //15 Peak Value preset
@@ -520,9 +520,9 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 112;
-            int count = 113;
-            int amountDefault = 41;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_15_peak_value_preset, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 113;
+            int suffix = 41;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_15_peak_value_preset, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         //16 Smooting
@@ -530,18 +530,18 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 98;
-            int count = 100;
-            int amountDefault = 33;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_16_smooting, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 100;
+            int suffix = 33;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_16_smooting, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
         //17 Speed sample
         private static void GetParam_17_speedSample()
 
         {
             int startKey = 115;
-            int count = 117;
-            int amountDefault = 43;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_17_speed_sample, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 117;
+            int suffix = 43;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_17_speed_sample, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         //18 Hide lowest order
@@ -549,9 +549,9 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 102;
-            int count = 103;
-            int amountDefault = 35;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_18_hide_lowest_order, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 103;
+            int suffix = 35;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_18_hide_lowest_order, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         //19 Arbitrary ID
@@ -561,12 +561,12 @@ namespace SyveDex.Helpers
             // This list and power save use the suffix-based lookup instead of the
             // "_CounterSettingDialog_" prefix, with a much wider span of 4549 to 4599.
             int startKey = 4549;
-            int count = 4599;
-            int amountDefault = 119;
+            int endKey = 4599;
+            int prefix = 119;
             // The last argument is false here but true for power save, and both lists are
             // otherwise built the same way.
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeySuffixes(out _cmb_param_19_arbitary_id, startKey, count, amountDefault, false);
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeySuffixes(out _cmb_param_19_arbitary_id_template, startKey, count, amountDefault, false);
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeySuffixes(out _cmb_param_19_arbitary_id, startKey, endKey, prefix, false);
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeySuffixes(out _cmb_param_19_arbitary_id_template, startKey, endKey, prefix, false);
         }
 
         //20 Power save
@@ -574,19 +574,19 @@ namespace SyveDex.Helpers
 
         {
             int startKey = 3700;
-            int count = 3799;
-            int amountDefault = 106;
+            int endKey = 3799;
+            int prefix = 106;
             // Suffix-based lookup over keys 3700 to 3799.
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeySuffixes(out _cmb_param_20_power_save, startKey, count, amountDefault, true);
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeySuffixes(out _cmb_param_20_power_save, startKey, endKey, prefix, true);
         }
         //22. Unit
         private static void GetParam_22_unit()
 
         {
             int startKey = 122;
-            int count = 123;
-            int amountDefault = 47;
-            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_22_unit, startKey, count, amountDefault, 0, "_CounterSettingDialog_", true);
+            int endKey = 123;
+            int suffix = 47;
+            ResourceDictionaryHelper.GetResourceStringCollectionParamsByKeyPrefix(out _cmb_param_22_unit, startKey, endKey, suffix, 0, "_CounterSettingDialog_", true);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace SyveDex.Helpers
                     return new ValidationResult(false, "");
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return new ValidationResult(false, "");
             }

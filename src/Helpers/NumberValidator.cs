@@ -19,7 +19,7 @@ namespace SyveDex.Helpers
                 // fails in the catch below.
                 double number = Convert.ToDouble(value.ToString());
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return new ValidationResult(false, "");
             }

@@ -87,7 +87,7 @@ namespace SyveDex.Helpers
         /// GetResourceStringCollectionParamsByKeyPrefix
         /// </summary>
         // Get Resource Dictionary whicn paring with Key-Value for Initialize Inteface 
-        public static void GetResourceStringCollectionParamsByKeyPrefix(out ObservableCollection<CboKeyValue> field_param, int prefix_start, int prefix_end, int suffixes, int suffixes_end = 0, string strKey = "_CounterSettingDialog_", bool strSub = true)
+        public static void GetResourceStringCollectionParamsByKeyPrefix(out ObservableCollection<CboKeyValue> field_param, int prefix_start, int prefix_end, int suffixes, int suffixes_end = 0, string strKey = COUNTER_SETTING_DIALOG, bool strSub = true)
         {
             field_param = new ObservableCollection<CboKeyValue>();
             string keyResource = strKey;
@@ -123,16 +123,16 @@ namespace SyveDex.Helpers
                 keyValueResources = ResourceDictionaryHelper.GetResourceDictionyByKey(keyResource);
                 // The first two characters of the label become the item key. Substring throws if
                 // the label is shorter than two characters.
-                string tax_prefix = keyValueResources.Substring(0, 2);
-                int tax_code = 0;
+                string itemKey = keyValueResources.Substring(0, 2);
+                int itemKeyNumber = 0;
                 // If those two characters parse as a number below 10 (for example "05") and strSub
                 // is set, the first character is dropped. "05 Food" is shown as "5 Food", and the
                 // key stays "05".
-                if (int.TryParse(tax_prefix, out tax_code) && tax_code < 10 && strSub)
+                if (int.TryParse(itemKey, out itemKeyNumber) && itemKeyNumber < 10 && strSub)
                 {
                     keyValueResources = keyValueResources.Substring(1);
                 }
-                field_param.Add(new CboKeyValue(tax_prefix, keyValueResources));
+                field_param.Add(new CboKeyValue(itemKey, keyValueResources));
             }
         }
 
@@ -161,13 +161,13 @@ namespace SyveDex.Helpers
                 keyValueResources = ResourceDictionaryHelper.GetResourceDictionyByKey(keyResource);
                 // Same key and trimming rule as the prefix overload. Here the suffix is not
                 // zero-padded, and the prefix gets only one leading zero.
-                string tax_prefix = keyValueResources.Substring(0, 2);
-                int tax_code = 0;
-                if (int.TryParse(tax_prefix, out tax_code) && tax_code < 10 && strSub)
+                string itemKey = keyValueResources.Substring(0, 2);
+                int itemKeyNumber = 0;
+                if (int.TryParse(itemKey, out itemKeyNumber) && itemKeyNumber < 10 && strSub)
                 {
                     keyValueResources = keyValueResources.Substring(1);
                 }
-                field_param.Add(new CboKeyValue(tax_prefix, keyValueResources));
+                field_param.Add(new CboKeyValue(itemKey, keyValueResources));
             }
         }
         #endregion Get an XML resources

@@ -205,52 +205,44 @@ namespace SyveDex.Helpers
                 var unitValue2 = "";
                 // These compare against the first two characters of the localized unit resources,
                 // read on each call.
-                unitValue1 = ResourceDictionaryHelper.GetResourceDictionyByKey("122_CounterSettingDialog_47").Substring(0, 2);
-                unitValue2 = ResourceDictionaryHelper.GetResourceDictionyByKey("123_CounterSettingDialog_47").Substring(0, 2);
+                unitValue1 = ResourceDictionaryHelper.GetResourceDictionyByKey(UNIT_MM).Substring(0, 2);
+                unitValue2 = ResourceDictionaryHelper.GetResourceDictionyByKey(UNIT_INCH).Substring(0, 2);
                 if (unitKey == unitValue1) // mm
                 {
                     if (resolutionKey == resolutionValue1)
                     {
-                        var tmp = RoundDoubleForStepEqual_Five(strInput, MM_5UM_MUL, MM_5UM_MAX, MM_5UM_STEP_MUL, isLimited, isPreset);
-                        result = tmp.ToString();
+                        result = RoundDoubleForStepEqual_Five(strInput, MM_5UM_MUL, MM_5UM_MAX, MM_5UM_STEP_MUL, isLimited, isPreset).ToString();
                     }
                     else if (resolutionKey == resolutionValue2)
                     {
-                        var tmp = RoundDoubleForStepEqual_One(strInput, MM_1UM_MUL, MM_1UM_MAX, MM_1UM_STEP_MUL, isLimited, isPreset);
-                        result = tmp.ToString();
+                        result = RoundDoubleForStepEqual_One(strInput, MM_1UM_MUL, MM_1UM_MAX, MM_1UM_STEP_MUL, isLimited, isPreset).ToString();
                     }
                     else if (resolutionKey == resolutionValue3)
                     {
-                        var tmp = RoundDoubleForStepEqual_Five(strInput, MM_0_5UM_MUL, MM_0_5UM_MAX, MM_0_5UM_STEP_MUL, isLimited, isPreset);
-                        result = tmp.ToString();
+                        result = RoundDoubleForStepEqual_Five(strInput, MM_0_5UM_MUL, MM_0_5UM_MAX, MM_0_5UM_STEP_MUL, isLimited, isPreset).ToString();
                     }
                     else if (resolutionKey == resolutionValue4)
                     {
-                        var tmp = RoundDoubleForStepEqual_One(strInput, MM_0_1UM_MUL, MM_0_1UM_MAX, MM_0_1UM_STEP_MUL, isLimited, isPreset);
-                        result = tmp.ToString();
+                        result = RoundDoubleForStepEqual_One(strInput, MM_0_1UM_MUL, MM_0_1UM_MAX, MM_0_1UM_STEP_MUL, isLimited, isPreset).ToString();
                     }
                 }
                 else if (unitKey == unitValue2) //inch
                 {
                     if (resolutionKey == resolutionValue1)
                     {
-                        var tmp = RoundDoubleForStepEqual_Two(strInput, IN_5UM_MUL, IN_5UM_MAX, IN_5UM_STEP_MUL_EQUAL_2, isLimited, isPreset);
-                        result = tmp.ToString();
+                        result = RoundDoubleForStepEqual_Two(strInput, IN_5UM_MUL, IN_5UM_MAX, IN_5UM_STEP_MUL_EQUAL_2, isLimited, isPreset).ToString();
                     }
                     else if (resolutionKey == resolutionValue2)
                     {
-                        var tmp = RoundDoubleForStepEqual_Five(strInput, IN_1UM_MUL, IN_1UM_MAX, IN_1UM_STEP_MUL, isLimited, isPreset);
-                        result = tmp.ToString();
+                        result = RoundDoubleForStepEqual_Five(strInput, IN_1UM_MUL, IN_1UM_MAX, IN_1UM_STEP_MUL, isLimited, isPreset).ToString();
                     }
                     else if (resolutionKey == resolutionValue3)
                     {
-                        var tmp = RoundDoubleForStepEqual_Two(strInput, IN_0_5UM_MUL, IN_0_5UM_MAX, IN_0_5UM_STEP_MUL_EQUAL_2, isLimited, isPreset);
-                        result = tmp.ToString();
+                        result = RoundDoubleForStepEqual_Two(strInput, IN_0_5UM_MUL, IN_0_5UM_MAX, IN_0_5UM_STEP_MUL_EQUAL_2, isLimited, isPreset).ToString();
                     }
                     else if (resolutionKey == resolutionValue4)
                     {
-                        var tmp = RoundDoubleForStepEqual_Five(strInput, IN_0_1UM_MUL, IN_0_1UM_MAX, IN_0_1UM_STEP_MUL, isLimited, isPreset);
-                        result = tmp.ToString();
+                        result = RoundDoubleForStepEqual_Five(strInput, IN_0_1UM_MUL, IN_0_1UM_MAX, IN_0_1UM_STEP_MUL, isLimited, isPreset).ToString();
                     }
                 }
             }
@@ -312,116 +304,116 @@ namespace SyveDex.Helpers
             // example, 1234.9999999999998 becomes 1235, so an exact input is not pushed up one
             // more step.
             result = Double.Parse(result.ToString());
-            double a = Math.Floor((double)result); //value before floating point
-            double b = (double)result - a; //value after floating point
-            var tmpn = (double)a / 10;
+            double integerPart = Math.Floor((double)result); //value before floating point
+            double fractionPart = (double)result - integerPart; //value after floating point
+            var integerPartOverTen = integerPart / 10;
             // The last integer digit is taken as a fraction times 10. This can come out as
             // something like 3.9999, so it is snapped to the nearest whole digit below.
-            var y = (tmpn - Math.Floor((double)(tmpn))) * 10;
-            var x = Math.Floor((double)tmpn);
-            var yy = Math.Ceiling((double)(y));
-            var xx = Math.Ceiling((double)x);
-            if (y - Math.Floor(y) >= 0.5)
+            var lastDigitRaw = (integerPartOverTen - Math.Floor(integerPartOverTen)) * 10;
+            var higherDigitsRaw = Math.Floor(integerPartOverTen);
+            var lastDigit = Math.Ceiling(lastDigitRaw);
+            var higherDigits = Math.Ceiling(higherDigitsRaw);
+            if (lastDigitRaw - Math.Floor(lastDigitRaw) >= 0.5)
             {
-                yy = Math.Ceiling((double)y);
+                lastDigit = Math.Ceiling(lastDigitRaw);
             }
             else
             {
-                yy = Math.Floor((double)y);
+                lastDigit = Math.Floor(lastDigitRaw);
             }
 
-            if (x - Math.Floor(x) >= 0.5)
+            if (higherDigitsRaw - Math.Floor(higherDigitsRaw) >= 0.5)
             {
-                xx = Math.Ceiling((double)x);
+                higherDigits = Math.Ceiling(higherDigitsRaw);
             }
             else
             {
-                xx = Math.Floor((double)x);
+                higherDigits = Math.Floor(higherDigitsRaw);
             }
-            if (yy > IN_5UM_STEP_MUL_EQUAL_2)
+            if (lastDigit > IN_5UM_STEP_MUL_EQUAL_2)
             {
-                if (yy <= IN_STEP_EQUAL_4)
+                if (lastDigit <= IN_STEP_EQUAL_4)
                 {
-                    if (yy < IN_STEP_EQUAL_4)
+                    if (lastDigit < IN_STEP_EQUAL_4)
                     {
-                        a = (xx * 10) + IN_STEP_EQUAL_4;
+                        integerPart = (higherDigits * 10) + IN_STEP_EQUAL_4;
                     }
-                    else if (b <= 0)
+                    else if (fractionPart <= 0)
                     {
-                        a = (xx * 10) + IN_STEP_EQUAL_4;
+                        integerPart = (higherDigits * 10) + IN_STEP_EQUAL_4;
                     }
                     else
                     {
-                        a = (xx * 10) + IN_STEP_EQUAL_6;
+                        integerPart = (higherDigits * 10) + IN_STEP_EQUAL_6;
                     }
-                    tmp = a / mul;
+                    tmp = integerPart / mul;
                 }
-                else if (yy <= IN_STEP_EQUAL_6)
+                else if (lastDigit <= IN_STEP_EQUAL_6)
                 {
-                    if (yy < IN_STEP_EQUAL_6)
+                    if (lastDigit < IN_STEP_EQUAL_6)
                     {
-                        a = (xx * 10) + IN_STEP_EQUAL_6;
+                        integerPart = (higherDigits * 10) + IN_STEP_EQUAL_6;
                     }
-                    else if (b <= 0)
+                    else if (fractionPart <= 0)
                     {
-                        a = (xx * 10) + IN_STEP_EQUAL_6;
+                        integerPart = (higherDigits * 10) + IN_STEP_EQUAL_6;
                     }
                     else
                     {
-                        a = (xx * 10) + IN_STEP_EQUAL_8;
+                        integerPart = (higherDigits * 10) + IN_STEP_EQUAL_8;
                     }
-                    tmp = a / mul;
+                    tmp = integerPart / mul;
                 }
-                else if (yy <= IN_STEP_EQUAL_8)
+                else if (lastDigit <= IN_STEP_EQUAL_8)
                 {
-                    if (yy < IN_STEP_EQUAL_8)
+                    if (lastDigit < IN_STEP_EQUAL_8)
                     {
-                        a = (xx * 10) + IN_STEP_EQUAL_8;
+                        integerPart = (higherDigits * 10) + IN_STEP_EQUAL_8;
                     }
-                    else if (b <= 0)
+                    else if (fractionPart <= 0)
                     {
-                        a = (xx * 10) + IN_STEP_EQUAL_8;
+                        integerPart = (higherDigits * 10) + IN_STEP_EQUAL_8;
                     }
                     else
                     {
                         // Rounding past 8 carries into the tens digit, so the result becomes the
                         // next multiple of 10.
-                        a = (xx + 1) * 10;
+                        integerPart = (higherDigits + 1) * 10;
                     }
-                    tmp = a / mul;
+                    tmp = integerPart / mul;
                 }
                 else
                 {
-                    result = (xx + 1) * 10;
+                    result = (higherDigits + 1) * 10;
                     tmp = result / mul;
                 }
             }
-            else if (yy < IN_5UM_STEP_MUL_EQUAL_2)
+            else if (lastDigit < IN_5UM_STEP_MUL_EQUAL_2)
             {
                 // A digit of 0 with no fraction is already on the step. Anything else below 2
                 // rounds up to 2.
-                if (yy > 0 || b > 0)
+                if (lastDigit > 0 || fractionPart > 0)
                 {
-                    a = (xx * 10) + IN_5UM_STEP_MUL_EQUAL_2;
-                    tmp = a / mul;
+                    integerPart = (higherDigits * 10) + IN_5UM_STEP_MUL_EQUAL_2;
+                    tmp = integerPart / mul;
                 }
                 else
                 {
-                    a = xx * 10;
-                    tmp = a / mul;
+                    integerPart = higherDigits * 10;
+                    tmp = integerPart / mul;
                 }
             }
-            else if (yy == IN_5UM_STEP_MUL_EQUAL_2)
+            else if (lastDigit == IN_5UM_STEP_MUL_EQUAL_2)
             {
-                if (b > 0)
+                if (fractionPart > 0)
                 {
-                    a = (xx * 10) + IN_STEP_EQUAL_4;
-                    tmp = a / mul;
+                    integerPart = (higherDigits * 10) + IN_STEP_EQUAL_4;
+                    tmp = integerPart / mul;
                 }
                 else
                 {
-                    a = (xx * 10) + IN_5UM_STEP_MUL_EQUAL_2;
-                    tmp = a / mul;
+                    integerPart = (higherDigits * 10) + IN_5UM_STEP_MUL_EQUAL_2;
+                    tmp = integerPart / mul;
                 }
             }
             if (isNegativeNumber)
@@ -480,15 +472,15 @@ namespace SyveDex.Helpers
             // Round-tripping through ToString trims binary noise, so an exact value such as 1.235
             // stays at 1235 and is not raised to 1236.
             result = Double.Parse(result.ToString());
-            double a = Math.Floor((double)result); //value before floating point
-            if (((double)result - a) * 10 > 0)
+            double integerPart = Math.Floor((double)result); //value before floating point
+            if (((double)result - integerPart) * 10 > 0)
             {
-                a = a + 1;
-                tmp = a / mul;
+                integerPart = integerPart + 1;
+                tmp = integerPart / mul;
             }
             else
             {
-                tmp = (double)a / mul;
+                tmp = integerPart / mul;
             }
             if (isNegativeNumber)
             {
@@ -546,64 +538,64 @@ namespace SyveDex.Helpers
             // Round-tripping through ToString trims binary noise, so a value already on a step is
             // not rounded up to the next one.
             result = Double.Parse(result.ToString());
-            double a = Math.Floor((double)result); //value before floating point
-            double b = (double)result - a; //value after floating point
-            var tmpn = (double)a / 10;
+            double integerPart = Math.Floor((double)result); //value before floating point
+            double fractionPart = (double)result - integerPart; //value after floating point
+            var integerPartOverTen = integerPart / 10;
             // The last integer digit is taken as a fraction times 10. This can come out as
             // something like 3.9999, so it is snapped to the nearest whole digit below.
-            var y = (tmpn - Math.Floor((double)(tmpn))) * 10;
-            var x = Math.Floor((double)tmpn);
-            var yy = Math.Ceiling((double)(y));
-            var xx = Math.Ceiling((double)x);
-            if (y - Math.Floor(y) >= 0.5)
+            var lastDigitRaw = (integerPartOverTen - Math.Floor(integerPartOverTen)) * 10;
+            var higherDigitsRaw = Math.Floor(integerPartOverTen);
+            var lastDigit = Math.Ceiling(lastDigitRaw);
+            var higherDigits = Math.Ceiling(higherDigitsRaw);
+            if (lastDigitRaw - Math.Floor(lastDigitRaw) >= 0.5)
             {
-                yy = Math.Ceiling((double)y);
+                lastDigit = Math.Ceiling(lastDigitRaw);
             }
             else
             {
-                yy = Math.Floor((double)y);
+                lastDigit = Math.Floor(lastDigitRaw);
             }
-            if (x - Math.Floor(x) >= 0.5)
+            if (higherDigitsRaw - Math.Floor(higherDigitsRaw) >= 0.5)
             {
-                xx = Math.Ceiling((double)x);
+                higherDigits = Math.Ceiling(higherDigitsRaw);
             }
             else
             {
-                xx = Math.Floor((double)x);
+                higherDigits = Math.Floor(higherDigitsRaw);
             }
-            if (yy > stepMul)
+            if (lastDigit > stepMul)
             {
-                result = (xx + 1) * 10;
+                result = (higherDigits + 1) * 10;
                 tmp = result / mul;
             }
-            else if (yy < stepMul)
+            else if (lastDigit < stepMul)
             {
-                if (yy > 0 || b > 0)
+                if (lastDigit > 0 || fractionPart > 0)
                 {
-                    a = (xx * 10) + stepMul;
-                    tmp = a / mul;
+                    integerPart = (higherDigits * 10) + stepMul;
+                    tmp = integerPart / mul;
                 }
                 else
                 {
-                    a = xx * 10;
-                    tmp = a / mul;
+                    integerPart = higherDigits * 10;
+                    tmp = integerPart / mul;
                 }
             }
-            else if (yy == stepMul)
+            else if (lastDigit == stepMul)
             {
                 // When the last digit is exactly on 5, a leftover fraction pushes the result up to
                 // the next multiple of 10.
-                if(b > 0)
+                if(fractionPart > 0)
                 {
-                    result = (xx + 1) * 10;
+                    result = (higherDigits + 1) * 10;
                     tmp = (result / mul);
                 }
                 else
                 {
                     // The constant 5 equals stepMul only when stepMul is 5. All shown callers pass
                     // 5 here.
-                    a = (xx * 10) + 5;
-                    tmp = a / mul;
+                    integerPart = (higherDigits * 10) + 5;
+                    tmp = integerPart / mul;
                 }
             }
             if (isNegativeNumber)
@@ -626,11 +618,11 @@ namespace SyveDex.Helpers
             var result = "";
             if (unit == "01") // INCH
             {
-                chanelParam = chanelParam * 10000000; //0.0001 * 10000000 = 1000
+                chanelParam = chanelParam * INCH_TOLERANCE_MUL; //0.0001 * 10000000 = 1000
             }
             else // 00 MM   
             {
-                chanelParam = chanelParam * 100000; //0.0001 * 100000 = 10
+                chanelParam = chanelParam * MM_TOLERANCE_MUL; //0.0001 * 100000 = 10
             }
 
             // Rounded to the nearest unit: the product is not exact in binary (0.29 * 100000 is
@@ -649,7 +641,7 @@ namespace SyveDex.Helpers
             }
             else
             {
-                int valueCountPad = 10 - result.Length;
+                int valueCountPad = SS_LENGTH - result.Length;
                 if (valueCountPad > 0)
                 {
                     for (int i = 0; i < valueCountPad; i++)
