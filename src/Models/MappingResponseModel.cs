@@ -33,7 +33,7 @@ namespace SyveDex.Models
         /// Maps each previous counter ID to the ID now reported at the same index; rebuilt on every
         /// counter-ID reply for a module that already has counters.
         /// </summary>
-        private Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
+        private Dictionary<string, string> oldToNewCounterID = new Dictionary<string, string>();
 
         #region Singleton
 
@@ -104,7 +104,7 @@ namespace SyveDex.Models
                     {
                         // Pairs old and new IDs by position. Add throws on a duplicate old ID, and
                         // that exception is rethrown to the caller.
-                        keyValuePairs.Clear();
+                        oldToNewCounterID.Clear();
                         for (int i = 0; i < arrayCounterIDOld.Length; i++)
                         {
                             int j = i;
@@ -112,7 +112,7 @@ namespace SyveDex.Models
                             // array has an entry at index i.
                             while (j < arrayCounterID.Length)
                             {
-                                keyValuePairs.Add(arrayCounterIDOld[i], arrayCounterID[j]);
+                                oldToNewCounterID.Add(arrayCounterIDOld[i], arrayCounterID[j]);
                                 break;
                             }
                         }
@@ -161,7 +161,7 @@ namespace SyveDex.Models
                 {
                     for (int i = 0; i < moduleIF.ListEJCounter.Count; i++)
                     {
-                        foreach (var item in keyValuePairs)
+                        foreach (var item in oldToNewCounterID)
                         {
                             // arrayCounterIDOld holds the ID of each counter of this module.
                             if (arrayCounterIDOld[i].Equals(item.Key))
@@ -179,7 +179,7 @@ namespace SyveDex.Models
                         // channels are renamed.
                         if (ch.GetType().Name.Equals(nameof(CH)))
                         {
-                            foreach (var item in keyValuePairs)
+                            foreach (var item in oldToNewCounterID)
                             {
                                 // A four-character ID is the module ID, then the two-character
                                 // counter ID, then the one-digit channel, e.g. "1012"; only
@@ -217,16 +217,16 @@ namespace SyveDex.Models
             {
                 if (componentDisplayInfo.SubWindowComponentsList != null)
                 {
-                    foreach (DisplayComponentInfo m in componentDisplayInfo.SubWindowComponentsList)
+                    foreach (DisplayComponentInfo displayComponent in componentDisplayInfo.SubWindowComponentsList)
                     {
 
-                        foreach (var item in keyValuePairs)
+                        foreach (var item in oldToNewCounterID)
                         {
                             // Uses the same four-character module, counter, channel layout as the
                             // channel IDs above.
-                            if (m.IF_ID.Length == 4 && m.IF_ID.Substring(0, 1) == moduleIF.IFModuleID && m.IF_ID.Substring(1, 2).Equals(item.Key))
+                            if (displayComponent.IF_ID.Length == 4 && displayComponent.IF_ID.Substring(0, 1) == moduleIF.IFModuleID && displayComponent.IF_ID.Substring(1, 2).Equals(item.Key))
                             {
-                                m.IF_ID = m.IF_ID.Substring(0, 1) + item.Value + m.IF_ID.Substring(3);
+                                displayComponent.IF_ID = displayComponent.IF_ID.Substring(0, 1) + item.Value + displayComponent.IF_ID.Substring(3);
                                 break;
                             }
                         }
@@ -260,15 +260,15 @@ namespace SyveDex.Models
                         moduleIF.IFModuleSerialNo = moduleIF.ISerialNo;
                         break;
                     case Utility.CommandKey.FIV:
-                        moduleIF.IFModuleF_Wver = data[3];
+                        moduleIF.IFModuleF_Wver = data[Define.Index_3];
                         break;
                     case Utility.CommandKey.FNM:
                         // Parse throws on a non-numeric count; the exception is logged below and
                         // the count stays unchanged.
-                        moduleIF.NumberEjCounter = Int32.Parse(data[3]);
+                        moduleIF.NumberEjCounter = Int32.Parse(data[Define.Index_3]);
                         break;
                     case Utility.CommandKey.FCI:
-                        moduleIF.CounterID = data[3];
+                        moduleIF.CounterID = data[Define.Index_3];
                         if (!String.IsNullOrEmpty(moduleIF.CounterID))
                         {
                             this.CreateEJCounter(moduleIF);
@@ -714,27 +714,27 @@ namespace SyveDex.Models
                     case Utility.CommandKey.FMA:
                         // Each network setting is taken from field 3. A reply with fewer fields
                         // throws, and that exception is logged.
-                        moduleIF.IFModuleF_MACAddr = data[3];
+                        moduleIF.IFModuleF_MACAddr = data[Define.Index_3];
                         break;
 
                     case Utility.CommandKey.FIM:
-                        moduleIF.IFModuleF_IPMode = data[3];
+                        moduleIF.IFModuleF_IPMode = data[Define.Index_3];
                         break;
 
                     case Utility.CommandKey.FIP:
-                        moduleIF.IFModuleF_IPAddr = data[3];
+                        moduleIF.IFModuleF_IPAddr = data[Define.Index_3];
                         break;
 
                     case Utility.CommandKey.FDM:
-                        moduleIF.IFModuleF_DHCPMode = data[3];
+                        moduleIF.IFModuleF_DHCPMode = data[Define.Index_3];
                         break;
 
                     case Utility.CommandKey.FNK:
-                        moduleIF.IFModuleF_SubNetMask = data[3];
+                        moduleIF.IFModuleF_SubNetMask = data[Define.Index_3];
                         break;
 
                     case Utility.CommandKey.FGW:
-                        moduleIF.IFModuleF_DefaultGW = data[3];
+                        moduleIF.IFModuleF_DefaultGW = data[Define.Index_3];
                         break;
                 }
             }

@@ -46,8 +46,7 @@ namespace SyveDex.Services
             // The reader is built here but only started after the port is confirmed open, because
             // its loop exits as soon as IsOpen is false.
             threadReadData = new ThreadReadData(moduleIF);
-            ThreadStart ts = new ThreadStart(DoWork);
-            ThreadIF = new Thread(ts);
+            ThreadIF = new Thread(new ThreadStart(DoWork));
         }
         public ThreadSendData() { }
         protected virtual void DoWork()
@@ -98,8 +97,7 @@ namespace SyveDex.Services
                             {
                                 // Builds the count request from module-local ids, e.g. counter 2,
                                 // channel 3 gives "GCT,023" before framing.
-                                string command = String.Format("{0},{1}{2}{3}", "GCT", "0", item.EJCounterID, ch.ID);
-                                commandinfo.Command = command;
+                                commandinfo.Command = String.Format("{0},{1}{2}{3}", "GCT", "0", item.EJCounterID, ch.ID);
                                 commandinfo.Command = FormatCommand(commandinfo.Command);
                                 ModuleIFCurren.SerialPort.Write(commandinfo.Command);
                             }

@@ -64,7 +64,7 @@ namespace SyveDex.Logging.command
                 if (loggingCSV == null)
                     return;
 
-                dynamic numberColumn = null;
+                dynamic row = null;
                 IDictionary<string, object> record = new ExpandoObject();
 
                 record["No"] = NoID;
@@ -116,7 +116,7 @@ namespace SyveDex.Logging.command
                         // An empty reading is judged NG without consulting the tolerance limits.
                         if (string.IsNullOrEmpty(cH_CHA.ValueCount))
                         {
-                            record[headerJudgeName] = "NG";
+                            record[headerJudgeName] = UtilityLogging.CheckToleranceNG;
                         }
                         else
                         {
@@ -128,7 +128,7 @@ namespace SyveDex.Logging.command
                                 // Contains("NG") matches both "-NG" and "+NG" from the two-level
                                 // grading, while L1 and L5 are the outer bands of the five-level
                                 // grading; any of these counts as a failure.
-                                if (levelTol.Contains("NG") || levelTol.Contains("L1") || levelTol.Contains("L5"))
+                                if (levelTol.Contains(UtilityLogging.CheckToleranceNG) || levelTol.Contains(UtilityLogging.CheckToleranceL1) || levelTol.Contains(UtilityLogging.CheckToleranceL5))
                                 {
                                     return;// không ghi log file tại cell này
                                 }
@@ -154,22 +154,22 @@ namespace SyveDex.Logging.command
                         {
                             if (cH_Block1.ID_IFEJForCH.Equals(cH_CHA.ID_IFEJForCH))
                             {
-                                if (levelTol.Contains("NG") || levelTol.Contains("L1") || levelTol.Contains("L5"))
+                                if (levelTol.Contains(UtilityLogging.CheckToleranceNG) || levelTol.Contains(UtilityLogging.CheckToleranceL1) || levelTol.Contains(UtilityLogging.CheckToleranceL5))
                                 {
-                                    valueBlock1 = "NG";
+                                    valueBlock1 = UtilityLogging.CheckToleranceNG;
                                     break;
                                 }
                                 else
                                 {
                                     // Once a block is NG it stays NG; a later passing channel must
                                     // not reset it to OK.
-                                    if (valueBlock1.Equals("NG"))
+                                    if (valueBlock1.Equals(UtilityLogging.CheckToleranceNG))
                                     {
                                         break;
                                     }
                                     else
                                     {
-                                        valueBlock1 = "OK";
+                                        valueBlock1 = UtilityLogging.CheckToleranceOK;
                                         break;
                                     }
                                 }
@@ -181,20 +181,20 @@ namespace SyveDex.Logging.command
                         {
                             if (cH_Block2.ID_IFEJForCH.Equals(cH_CHA.ID_IFEJForCH))
                             {
-                                if (levelTol.Contains("NG") || levelTol.Contains("L1") || levelTol.Contains("L5"))
+                                if (levelTol.Contains(UtilityLogging.CheckToleranceNG) || levelTol.Contains(UtilityLogging.CheckToleranceL1) || levelTol.Contains(UtilityLogging.CheckToleranceL5))
                                 {
-                                    valueBlock2 = "NG";
+                                    valueBlock2 = UtilityLogging.CheckToleranceNG;
                                     break;
                                 }
                                 else
                                 {
-                                    if (valueBlock2.Equals("NG"))
+                                    if (valueBlock2.Equals(UtilityLogging.CheckToleranceNG))
                                     {
                                         break;
                                     }
                                     else
                                     {
-                                        valueBlock2 = "OK";
+                                        valueBlock2 = UtilityLogging.CheckToleranceOK;
                                         break;
                                     }
                                 }
@@ -206,20 +206,20 @@ namespace SyveDex.Logging.command
                         {
                             if (cH_Block3.ID_IFEJForCH.Equals(cH_CHA.ID_IFEJForCH))
                             {
-                                if (levelTol.Contains("NG") || levelTol.Contains("L1") || levelTol.Contains("L5"))
+                                if (levelTol.Contains(UtilityLogging.CheckToleranceNG) || levelTol.Contains(UtilityLogging.CheckToleranceL1) || levelTol.Contains(UtilityLogging.CheckToleranceL5))
                                 {
-                                    valueBlock3 = "NG";
+                                    valueBlock3 = UtilityLogging.CheckToleranceNG;
                                     break;
                                 }
                                 else
                                 {
-                                    if (valueBlock3.Equals("NG"))
+                                    if (valueBlock3.Equals(UtilityLogging.CheckToleranceNG))
                                     {
                                         break;
                                     }
                                     else
                                     {
-                                        valueBlock3 = "OK";
+                                        valueBlock3 = UtilityLogging.CheckToleranceOK;
                                         break;
                                     }
                                 }
@@ -231,20 +231,20 @@ namespace SyveDex.Logging.command
                         {
                             if (cH_Block4.ID_IFEJForCH.Equals(cH_CHA.ID_IFEJForCH))
                             {
-                                if (levelTol.Contains("NG") || levelTol.Contains("L1") || levelTol.Contains("L5"))
+                                if (levelTol.Contains(UtilityLogging.CheckToleranceNG) || levelTol.Contains(UtilityLogging.CheckToleranceL1) || levelTol.Contains(UtilityLogging.CheckToleranceL5))
                                 {
-                                    valueBlock4 = "NG";
+                                    valueBlock4 = UtilityLogging.CheckToleranceNG;
                                     break;
                                 }
                                 else
                                 {
-                                    if (valueBlock4.Equals("NG"))
+                                    if (valueBlock4.Equals(UtilityLogging.CheckToleranceNG))
                                     {
                                         break;
                                     }
                                     else
                                     {
-                                        valueBlock4 = "OK";
+                                        valueBlock4 = UtilityLogging.CheckToleranceOK;
                                         break;
                                     }
                                 }
@@ -266,14 +266,14 @@ namespace SyveDex.Logging.command
                         {
                             string valueTotal = string.Empty;
 
-                            if (record["Block1"].ToString().Contains("NG") || record["Block2"].ToString().Contains("NG")
-                                || record["Block3"].ToString().Contains("NG") || record["Block4"].ToString().Contains("NG"))
+                            if (record["Block1"].ToString().Contains(UtilityLogging.CheckToleranceNG) || record["Block2"].ToString().Contains(UtilityLogging.CheckToleranceNG)
+                                || record["Block3"].ToString().Contains(UtilityLogging.CheckToleranceNG) || record["Block4"].ToString().Contains(UtilityLogging.CheckToleranceNG))
                             {
-                                valueTotal = "NG";
+                                valueTotal = UtilityLogging.CheckToleranceNG;
                             }
                             else
                             {
-                                valueTotal = "OK";
+                                valueTotal = UtilityLogging.CheckToleranceOK;
                             }
 
                             record["Total"] = valueTotal;
@@ -281,7 +281,7 @@ namespace SyveDex.Logging.command
                     }
                 }// CH
 
-                numberColumn = record;
+                row = record;
                 // NoID is passed by ref, so the caller's row counter advances only for rows that
                 // reach this point, including check-run rows kept in memory.
                 NoID++;
@@ -290,13 +290,13 @@ namespace SyveDex.Logging.command
                 // writer the row is built and counted but dropped.
                 if (isCheckKeyOK) // ghi vào list value test
                 {
-                    ListExportCSVByCheckKey.Add(numberColumn);
+                    ListExportCSVByCheckKey.Add(row);
                 }
                 else
                 {
                     if (csv != null)
                     {
-                        csv.WriteRecord(numberColumn);
+                        csv.WriteRecord(row);
                         csv.NextRecord();
                         // Flushing after every row keeps the file current if the application stops
                         // mid-run, at the cost of one write per reading.
@@ -326,7 +326,7 @@ namespace SyveDex.Logging.command
                     {
                         // Short-circuits on the first failing channel; a null list or an exception
                         // yields "OK".
-                        if (EvaluationTolerance(item) == "NG") return "NG";
+                        if (EvaluationTolerance(item) == UtilityLogging.CheckToleranceNG) return UtilityLogging.CheckToleranceNG;
                     }
                 }
             }
@@ -335,7 +335,7 @@ namespace SyveDex.Logging.command
                 _logger.Error("EvaluationTolerance " + ex.Message);
             }
 
-            return "OK";
+            return UtilityLogging.CheckToleranceOK;
         }
 
         /// <summary>
@@ -347,7 +347,7 @@ namespace SyveDex.Logging.command
         {
             // Starts as "NG", so a value outside the limits, an "Error" reading or an exception
             // inside the try all return "NG"; a null channel returns an empty string instead.
-            string rs = "NG";
+            string rs = UtilityLogging.CheckToleranceNG;
 
             try
             {
@@ -355,15 +355,15 @@ namespace SyveDex.Logging.command
 
                 if (cH.ValueCount.Contains("Error")) return rs;
 
-                if (cH.Tolerance.Equals("00"))// 00 Std + Tol
+                if (cH.Tolerance.Equals(UtilityLogging.ToleranceThreeSteps))// 00 Std + Tol
                 {
                     if (
                         (UtilityLogging.ConvertStringNegativeToDecimal(cH.S1) <= UtilityLogging.ConvertStringNegativeToDecimal(cH.ValueCount)) &&
                         (UtilityLogging.ConvertStringNegativeToDecimal(cH.ValueCount) <= UtilityLogging.ConvertStringNegativeToDecimal(cH.S4))
                         )
-                        rs = "OK";
+                        rs = UtilityLogging.CheckToleranceOK;
                 }
-                else if (cH.Tolerance.Equals("01"))// 01 Std + 4Tol
+                else if (cH.Tolerance.Equals(UtilityLogging.ToleranceFiveSteps))// 01 Std + 4Tol
                 {
                     // Besides the reading lying in [S1, S4], the limits themselves must be ordered
                     // S1 <= S2 <= S3 <= S4, otherwise the result is NG. Example: S1=1, S2=2, S3=3,
@@ -376,13 +376,13 @@ namespace SyveDex.Logging.command
                         (UtilityLogging.ConvertStringNegativeToDecimal(cH.ValueCount) <= UtilityLogging.ConvertStringNegativeToDecimal(cH.S4))
                         )
                     {
-                        rs = "OK";
+                        rs = UtilityLogging.CheckToleranceOK;
                     }
                 }
                 else
                 {
                     // Any Tolerance code other than "00" or "01" is treated as a pass.
-                    rs = "OK";
+                    rs = UtilityLogging.CheckToleranceOK;
                 }
             }
             catch (Exception ex)
@@ -403,7 +403,7 @@ namespace SyveDex.Logging.command
         {
             if (cH == null) return string.Empty;
 
-            string rs = "NG";
+            string rs = UtilityLogging.CheckToleranceNG;
 
             try
             {
@@ -417,63 +417,63 @@ namespace SyveDex.Logging.command
 
                 // Mode "00" gives "-NG" below S1, "OK" within [S1, S4] inclusive, and "+NG" above
                 // S4.
-                if (cH.Tolerance.Equals("00"))// 00 Std + Tol
+                if (cH.Tolerance.Equals(UtilityLogging.ToleranceThreeSteps))// 00 Std + Tol
                 {
                     if (UtilityLogging.ConvertStringNegativeToDecimal(valueCount) < UtilityLogging.ConvertStringNegativeToDecimal(cH.S1))
                     {
-                        rs = "-NG";
+                        rs = UtilityLogging.CheckToleranceNGNegative;
                     }
                     else if (
                         (UtilityLogging.ConvertStringNegativeToDecimal(cH.S1) <= UtilityLogging.ConvertStringNegativeToDecimal(valueCount)) &&
                         (UtilityLogging.ConvertStringNegativeToDecimal(valueCount) <= UtilityLogging.ConvertStringNegativeToDecimal(cH.S4))
                         )
                     {
-                        rs = "OK";
+                        rs = UtilityLogging.CheckToleranceOK;
                     }
                     else if (UtilityLogging.ConvertStringNegativeToDecimal(cH.S4) < UtilityLogging.ConvertStringNegativeToDecimal(valueCount))
                     {
-                        rs = "+NG";
+                        rs = UtilityLogging.CheckToleranceNGPositive;
                     }
                 }
-                else if (cH.Tolerance.Equals("01"))// 01 Std + 4Tol
+                else if (cH.Tolerance.Equals(UtilityLogging.ToleranceFiveSteps))// 01 Std + 4Tol
                 {
                     // Mode "01" bands with S1=1, S2=2, S3=3, S4=4: 0.5 gives L1, 1.5 gives L2, 2
                     // and 3 give L3 (both ends inclusive), 3.5 and 4 give L4, 4.5 gives L5.
                     if (UtilityLogging.ConvertStringNegativeToDecimal(valueCount) < UtilityLogging.ConvertStringNegativeToDecimal(cH.S1))
                     {
-                        rs = "L1";
+                        rs = UtilityLogging.CheckToleranceL1;
                     }
                     else if (
                         (UtilityLogging.ConvertStringNegativeToDecimal(cH.S1) <= UtilityLogging.ConvertStringNegativeToDecimal(valueCount)) &&
                         (UtilityLogging.ConvertStringNegativeToDecimal(valueCount) < UtilityLogging.ConvertStringNegativeToDecimal(cH.S2))
                         )
                     {
-                        rs = "L2";
+                        rs = UtilityLogging.CheckToleranceL2;
                     }
                     else if (
                         (UtilityLogging.ConvertStringNegativeToDecimal(cH.S2) <= UtilityLogging.ConvertStringNegativeToDecimal(valueCount)) &&
                         (UtilityLogging.ConvertStringNegativeToDecimal(valueCount) <= UtilityLogging.ConvertStringNegativeToDecimal(cH.S3))
                         )
                     {
-                        rs = "L3";
+                        rs = UtilityLogging.CheckToleranceL3;
                     }
                     else if (
                         (UtilityLogging.ConvertStringNegativeToDecimal(cH.S3) < UtilityLogging.ConvertStringNegativeToDecimal(valueCount)) &&
                         (UtilityLogging.ConvertStringNegativeToDecimal(valueCount) <= UtilityLogging.ConvertStringNegativeToDecimal(cH.S4))
                         )
                     {
-                        rs = "L4";
+                        rs = UtilityLogging.CheckToleranceL4;
                     }
                     else if (UtilityLogging.ConvertStringNegativeToDecimal(valueCount) > UtilityLogging.ConvertStringNegativeToDecimal(cH.S4))
                     {
                         // If the limits are out of order none of the bands may match, and the
                         // result stays "NG".
-                        rs = "L5";
+                        rs = UtilityLogging.CheckToleranceL5;
                     }
                 }
                 else
                 {
-                    rs = "OK";
+                    rs = UtilityLogging.CheckToleranceOK;
                 }
             }
             catch (Exception ex)
