@@ -333,11 +333,11 @@ namespace SyveDex.Utilities
         {
             // SingleOrDefault throws if two connected modules share the serial number. When no
             // module matches, the call does nothing.
-            var moduleDisConnected = ThreadCheckUSB.GetlistModuleIFConnect().SingleOrDefault(t => t.ISerialNo.Equals(iSerialNo));
-            if (moduleDisConnected != null)
+            var module = ThreadCheckUSB.GetlistModuleIFConnect().SingleOrDefault(t => t.ISerialNo.Equals(iSerialNo));
+            if (module != null)
             {
-                moduleDisConnected.StatusCommunicationDevice = statusCommunicationDevice;
-                moduleDisConnected.StatusConnectComPort = statusConnectComPort;
+                module.StatusCommunicationDevice = statusCommunicationDevice;
+                module.StatusConnectComPort = statusConnectComPort;
             }
         }
 
@@ -957,16 +957,16 @@ namespace SyveDex.Utilities
             {
                 if (listSort != null && listSort.Count > 0)
                 {
-                    List<CHArithmetic> listSort1 = new List<CHArithmetic>();
+                    List<CHArithmetic> sortList = new List<CHArithmetic>();
                     foreach (var item in listSort)
                     {
-                        listSort1.Add(item);
+                        sortList.Add(item);
                     }
 
-                    listSort1 = listSort1.OrderBy(c => c.ID_IFEJForCH).ToList();
+                    sortList = sortList.OrderBy(c => c.ID_IFEJForCH).ToList();
                     listSort.Clear();
 
-                    foreach (var item in listSort1)
+                    foreach (var item in sortList)
                     {
                         listSort.Add(item);
                     }
@@ -1264,7 +1264,6 @@ namespace SyveDex.Utilities
             try
             {
                 CH ch1 = null, ch2 = null;
-                string valueDisplay;
                 decimal cosumption =  0;
 
                 CHArithmetic chArithmetic = arithmetic as CHArithmetic;
@@ -1471,8 +1470,7 @@ namespace SyveDex.Utilities
                             }
                         }
 
-                        valueDisplay = StringDataConverter.RoundNumberByUnitAndResolution(cosumption.ToString(), ch1, ch2, false);
-                        chArithmetic.ValueCount = valueDisplay;
+                        chArithmetic.ValueCount = StringDataConverter.RoundNumberByUnitAndResolution(cosumption.ToString(), ch1, ch2, false);
                     }
                     else
                     {
@@ -1740,8 +1738,6 @@ namespace SyveDex.Utilities
         /// </summary>
         public static ModuleIF GetIFConnectingById(string iFId)
         {
-            ModuleIF moduleIF = null;
-
             try
             {
                 foreach (ModuleIF module in ThreadCheckUSB.GetlistModuleIFConnect())
@@ -1757,7 +1753,7 @@ namespace SyveDex.Utilities
                 _logger.Error("GetIFConnectingById " + ex.Message);
             }
 
-            return moduleIF;
+            return null;
         }
 
         /// <summary>
