@@ -23,8 +23,7 @@ namespace SyveDex.View
             // Every control binds to this view model, so it must be assigned to DataContext after
             // InitializeComponent has built the controls; ch and isOnlyChSetting are passed
             // through unchanged.
-            CounterSettingViewModel counterSettingViewModel = new CounterSettingViewModel(moduleIFCurrent, ejCounterSelectedId, ch, isOnlyChSetting);
-            this.DataContext = counterSettingViewModel;
+            this.DataContext = new CounterSettingViewModel(moduleIFCurrent, ejCounterSelectedId, ch, isOnlyChSetting);
             // Runs after the DataContext is set, so localized text is applied to the already-built
             // control tree.
             XmlLocalizationUtil.SwitchLanguageDefault(this);

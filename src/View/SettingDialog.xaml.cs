@@ -58,11 +58,11 @@ namespace SyveDex.View
             }
             // Items are matched by their Tag string; if no Tag equals langTag the combo keeps its
             // XAML selection.
-            foreach (ComboBoxItem tempitem in this.cmbLanguage.Items)
+            foreach (ComboBoxItem item in this.cmbLanguage.Items)
             {
-                if (tempitem.Tag.ToString() == this.langTag)
+                if (item.Tag.ToString() == this.langTag)
                 {
-                    this.cmbLanguage.SelectedValue = tempitem;
+                    this.cmbLanguage.SelectedValue = item;
                     break;
                 }
             }

@@ -41,15 +41,15 @@ namespace SyveDex.ViewModel
                         cmdCHPreset_ch1 = Utility.FormatCommand(cmdCHPreset_ch1);
 
                         Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                        CommandInfo cmd1 = new CommandInfo();
-                        cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                        cmd1.Command = cmdCHPreset_ch1;
-                        queue.Enqueue(cmd1);
+                        CommandInfo commandInfo = new CommandInfo();
+                        commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                        commandInfo.Command = cmdCHPreset_ch1;
+                        queue.Enqueue(commandInfo);
                         // One handler is made per command and disposed right after sending; each
                         // call sends a queue holding this single command.
-                        CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                        ctSer1.SendData();
-                        ctSer1.Dispose();
+                        CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                        handleData.SendData();
+                        handleData.Dispose();
 
                         //after send to device done and then read new data and refresh to screen
                         SendCommandReadCHDataFromDevice();
@@ -80,13 +80,13 @@ namespace SyveDex.ViewModel
                         cmdCHPreset_ch2 = Utility.FormatCommand(cmdCHPreset_ch2);
 
                         Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                        CommandInfo cmd1 = new CommandInfo();
-                        cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                        cmd1.Command = cmdCHPreset_ch2;
-                        queue.Enqueue(cmd1);
-                        CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                        ctSer1.SendData();
-                        ctSer1.Dispose();
+                        CommandInfo commandInfo = new CommandInfo();
+                        commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                        commandInfo.Command = cmdCHPreset_ch2;
+                        queue.Enqueue(commandInfo);
+                        CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                        handleData.SendData();
+                        handleData.Dispose();
 
                         //after send to device done and then read new data and refresh to screen
                         SendCommandReadCHDataFromDevice();
@@ -137,13 +137,13 @@ namespace SyveDex.ViewModel
                         cmdCHPreset_ch1 = Utility.FormatCommand(cmdCHPreset_ch1);
 
                         Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                        CommandInfo cmd1 = new CommandInfo();
-                        cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                        cmd1.Command = cmdCHPreset_ch1;
-                        queue.Enqueue(cmd1);
-                        CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                        ctSer1.SendData();
-                        ctSer1.Dispose();
+                        CommandInfo commandInfo = new CommandInfo();
+                        commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                        commandInfo.Command = cmdCHPreset_ch1;
+                        queue.Enqueue(commandInfo);
+                        CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                        handleData.SendData();
+                        handleData.Dispose();
 
                         //after send to device done and then read new data and refresh to screen
                         SendCommandReadCHDataFromDevice();
@@ -171,13 +171,13 @@ namespace SyveDex.ViewModel
                         cmdCHPreset_ch2 = Utility.FormatCommand(cmdCHPreset_ch2);
 
                         Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                        CommandInfo cmd1 = new CommandInfo();
-                        cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                        cmd1.Command = cmdCHPreset_ch2;
-                        queue.Enqueue(cmd1);
-                        CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                        ctSer1.SendData();
-                        ctSer1.Dispose();
+                        CommandInfo commandInfo = new CommandInfo();
+                        commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                        commandInfo.Command = cmdCHPreset_ch2;
+                        queue.Enqueue(commandInfo);
+                        CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                        handleData.SendData();
+                        handleData.Dispose();
 
                         //after send to device done and then read new data and refresh to screen
                         SendCommandReadCHDataFromDevice();
@@ -257,13 +257,13 @@ namespace SyveDex.ViewModel
                             cmdCHPreset_ch1 = Utility.FormatCommand(cmdCHPreset_ch1);
 
                             Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                            CommandInfo cmd1 = new CommandInfo();
-                            cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                            cmd1.Command = cmdCHPreset_ch1;
-                            queue.Enqueue(cmd1);
-                            CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                            ctSer1.SendData();
-                            ctSer1.Dispose();
+                            CommandInfo commandInfo = new CommandInfo();
+                            commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                            commandInfo.Command = cmdCHPreset_ch1;
+                            queue.Enqueue(commandInfo);
+                            CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                            handleData.SendData();
+                            handleData.Dispose();
 
                             //after send to device done and then read new data and refresh to screen
                             SendCommandReadCHDataFromDevice();
@@ -294,13 +294,13 @@ namespace SyveDex.ViewModel
                             cmdCHPreset_ch2 = Utility.FormatCommand(cmdCHPreset_ch2);
 
                             Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                            CommandInfo cmd1 = new CommandInfo();
-                            cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                            cmd1.Command = cmdCHPreset_ch2;
-                            queue.Enqueue(cmd1);
-                            CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                            ctSer1.SendData();
-                            ctSer1.Dispose();
+                            CommandInfo commandInfo = new CommandInfo();
+                            commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                            commandInfo.Command = cmdCHPreset_ch2;
+                            queue.Enqueue(commandInfo);
+                            CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                            handleData.SendData();
+                            handleData.Dispose();
 
                             //after send to device done and then read new data and refresh to screen
                             SendCommandReadCHDataFromDevice();
@@ -385,13 +385,13 @@ namespace SyveDex.ViewModel
                             cmdCHPeak_ch1 = Utility.FormatCommand(cmdCHPeak_ch1);
 
                             Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                            CommandInfo cmd1 = new CommandInfo();
-                            cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                            cmd1.Command = cmdCHPeak_ch1;
-                            queue.Enqueue(cmd1);
-                            CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                            ctSer1.SendData();
-                            ctSer1.Dispose();
+                            CommandInfo commandInfo = new CommandInfo();
+                            commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                            commandInfo.Command = cmdCHPeak_ch1;
+                            queue.Enqueue(commandInfo);
+                            CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                            handleData.SendData();
+                            handleData.Dispose();
 
                             //after send to device done and then read new data and refresh to screen
                             SendCommandReadCHDataFromDevice();
@@ -422,13 +422,13 @@ namespace SyveDex.ViewModel
                             cmdCHPeak_ch2 = Utility.FormatCommand(cmdCHPeak_ch2);
 
                             Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                            CommandInfo cmd1 = new CommandInfo();
-                            cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                            cmd1.Command = cmdCHPeak_ch2;
-                            queue.Enqueue(cmd1);
-                            CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                            ctSer1.SendData();
-                            ctSer1.Dispose();
+                            CommandInfo commandInfo = new CommandInfo();
+                            commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                            commandInfo.Command = cmdCHPeak_ch2;
+                            queue.Enqueue(commandInfo);
+                            CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                            handleData.SendData();
+                            handleData.Dispose();
 
                             //after send to device done and then read new data and refresh to screen
                             SendCommandReadCHDataFromDevice();
@@ -476,13 +476,13 @@ namespace SyveDex.ViewModel
                         cmdCHPeak_ch1 = Utility.FormatCommand(cmdCHPeak_ch1);
 
                         Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                        CommandInfo cmd1 = new CommandInfo();
-                        cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                        cmd1.Command = cmdCHPeak_ch1;
-                        queue.Enqueue(cmd1);
-                        CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                        ctSer1.SendData();
-                        ctSer1.Dispose();
+                        CommandInfo commandInfo = new CommandInfo();
+                        commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                        commandInfo.Command = cmdCHPeak_ch1;
+                        queue.Enqueue(commandInfo);
+                        CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                        handleData.SendData();
+                        handleData.Dispose();
 
                         //after send to device done and then read new data and refresh to screen
                         SendCommandReadCHDataFromDevice();
@@ -510,13 +510,13 @@ namespace SyveDex.ViewModel
                         cmdCHPeak_ch2 = Utility.FormatCommand(cmdCHPeak_ch2);
 
                         Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                        CommandInfo cmd1 = new CommandInfo();
-                        cmd1.ISerialNumber = ModuleIFCurrent.ISerialNo;
-                        cmd1.Command = cmdCHPeak_ch2;
-                        queue.Enqueue(cmd1);
-                        CounterSettingHandleData ctSer1 = new CounterSettingHandleData(ModuleIFCurrent, queue);
-                        ctSer1.SendData();
-                        ctSer1.Dispose();
+                        CommandInfo commandInfo = new CommandInfo();
+                        commandInfo.ISerialNumber = ModuleIFCurrent.ISerialNo;
+                        commandInfo.Command = cmdCHPeak_ch2;
+                        queue.Enqueue(commandInfo);
+                        CounterSettingHandleData handleData = new CounterSettingHandleData(ModuleIFCurrent, queue);
+                        handleData.SendData();
+                        handleData.Dispose();
 
                         //after send to device done and then read new data and refresh to screen
                         SendCommandReadCHDataFromDevice();
@@ -676,27 +676,27 @@ namespace SyveDex.ViewModel
                         return false;
                     }
 
-                    double s1_Dou1;
-                    double s2_Dou2;
-                    double s3_Dou3;
-                    double s4_Dou4;
+                    double s1Value;
+                    double s2Value;
+                    double s3Value;
+                    double s4Value;
 
-                    if (!double.TryParse(chSelected.S1, out s1_Dou1))
+                    if (!double.TryParse(chSelected.S1, out s1Value))
                     {
                         MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "S1NotCorrectFormatMessage"), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         return false;
                     }
-                    if (!double.TryParse(chSelected.S2, out s2_Dou2))
+                    if (!double.TryParse(chSelected.S2, out s2Value))
                     {
                         MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "S2NotCorrectFormatMessage"), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         return false;
                     }
-                    if (!double.TryParse(chSelected.S3, out s3_Dou3))
+                    if (!double.TryParse(chSelected.S3, out s3Value))
                     {
                         MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "S3NotCorrectFormatMessage"), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         return false;
                     }
-                    if (!double.TryParse(chSelected.S4, out s4_Dou4))
+                    if (!double.TryParse(chSelected.S4, out s4Value))
                     {
                         MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "S4NotCorrectFormatMessage"), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         return false;
@@ -704,17 +704,17 @@ namespace SyveDex.ViewModel
 
                     // The chain S1 <= S2 <= S3 <= S4 is checked pairwise, and the first pair that
                     // breaks it is the one reported. For example, 1, 3, 2, 4 fails on S2 > S3.
-                    if (s1_Dou1 > s2_Dou2)
+                    if (s1Value > s2Value)
                     {
                         MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "S1SmallerS2Message"), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         return false;
                     }
-                    if (s2_Dou2 > s3_Dou3)
+                    if (s2Value > s3Value)
                     {
                         MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "S2SmallerS3Message"), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         return false;
                     }
-                    if (s3_Dou3 > s4_Dou4)
+                    if (s3Value > s4Value)
                     {
                         MessageBox.Show(MessageBoxView.GetMessageOfKey(string.Empty, "S3SmallerS4Message"), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         return false;

@@ -196,16 +196,16 @@ namespace SyveDex.ViewModel
             {
                 // In channel-only mode the module and counter are looked up from the channel's
                 // IF/EJ ID, which replaces the passed-in module and counter ID. The tab index then
-                // follows the counter: ID 1 selects index 1 and any other ID selects index 2.
+                // follows the channel: ID 1 selects index 1 and any other ID selects index 2.
                 if (ch != null && isOnlyChSetting)
                 {
-                    CH ejCounter = null;
+                    CH chSelected = null;
                     Utility.GetModuleIFandEjcounterByID_IFEJForChOfChanel(ch.ID_IFEJForCH, out moduleIFCurrent,
-                        out ejCounterSelectedId, out ejCounter);
+                        out ejCounterSelectedId, out chSelected);
 
-                    if (ejCounter != null)
+                    if (chSelected != null)
                     {
-                        if (ejCounter.ID == 1)
+                        if (chSelected.ID == 1)
                         {
                             SelectedIndex = 1;
                         }
@@ -313,7 +313,7 @@ namespace SyveDex.ViewModel
         #endregion
 
         #region Ejcounter
-        public ICommand SyveDexlyCommand { get; set; }
+        public ICommand ApplyCommand { get; set; }
         public ICommand ParamInitCommand { get; set; }
         public ICommand OriginInitCommand { get; set; }
         public ICommand GetDeviceSettingCommand { get; set; }
@@ -836,7 +836,7 @@ namespace SyveDex.ViewModel
             ParamInitCommand = new RelayCommand<string>(p => true, ParamInitForEjcounter);
             OriginInitCommand = new RelayCommand<string>(p => true, OriginInitOfEjcounter);
             GetDeviceSettingCommand = new RelayCommand<string>(p => true, GetDevice);
-            SyveDexlyCommand = new RelayCommand<Window>(p => true, SyveDexly);
+            ApplyCommand = new RelayCommand<Window>(p => true, Apply);
             GetIFFileSettingCommand = new RelayCommand<string>(p => true, GetIFDeviceFromXmlFileByIfIdEjcId);
             CloseCommand = new RelayCommand<Window>(p => true, CloseWindow);
         }
@@ -1396,8 +1396,8 @@ namespace SyveDex.ViewModel
                         // The message text for this key is cut after its first two characters, and
                         // the rest is appended to the counter's text as the display value of the
                         // first ID entry.
-                        string str = MessageBoxView.GetMessageOfKey(string.Empty, "119_CounterSettingDialog_4549");
-                        str = str.Substring(2);
+                        string autoSuffix = MessageBoxView.GetMessageOfKey(string.Empty, "119_CounterSettingDialog_4549");
+                        autoSuffix = autoSuffix.Substring(2);
 
                         int numberOfEjcounterId = 0;
                         int.TryParse(this._eJCounterSelectedSetting.EJCounterID, out numberOfEjcounterId);
@@ -1412,7 +1412,7 @@ namespace SyveDex.ViewModel
                         if (numberOfEjcounterId < 50)
                         {
                             Cmb_param_19_arbitary_id[0].Key = this._eJCounterSelectedSetting.EJCounterID;
-                            Cmb_param_19_arbitary_id[0].Value = this._eJCounterSelectedSetting.EJCounterID + str;
+                            Cmb_param_19_arbitary_id[0].Value = this._eJCounterSelectedSetting.EJCounterID + autoSuffix;
                         }
                         else
                         {
@@ -1537,39 +1537,39 @@ namespace SyveDex.ViewModel
         /// Selects in every parameter combobox the entry whose key is the parameter's value. A value
         /// no entry has (e.g. Param_01, which files and templates do not keep) leaves the selection.
         /// </summary>
-        private void FillParamSelections(EJCounterParameter p)
+        private void FillParamSelections(EJCounterParameter parameter)
         {
-            if (p == null)
+            if (parameter == null)
             {
                 return;
             }
 
-            Cmb_param_22_unit_selected = GetItemByKey(Cmb_param_22_unit, p.Param_22, Cmb_param_22_unit_selected);
-            Cmb_param_01_key_protect_selected = GetItemByKey(Cmb_param_01_key_protect, p.Param_01, Cmb_param_01_key_protect_selected);
-            Cmb_param_03_display_mode_selected = GetItemByKey(Cmb_param_03_display_mode, p.Param_03, Cmb_param_03_display_mode_selected);
+            Cmb_param_22_unit_selected = GetItemByKey(Cmb_param_22_unit, parameter.Param_22, Cmb_param_22_unit_selected);
+            Cmb_param_01_key_protect_selected = GetItemByKey(Cmb_param_01_key_protect, parameter.Param_01, Cmb_param_01_key_protect_selected);
+            Cmb_param_03_display_mode_selected = GetItemByKey(Cmb_param_03_display_mode, parameter.Param_03, Cmb_param_03_display_mode_selected);
             // The resolution codes are the same in both units, so both lists follow the parameter.
-            Cmb_param_04_resolution_A_parameters_selected_MM = GetItemByKey(Cmb_param_04_resolution_A_parameters_MM, p.Param_04_A, Cmb_param_04_resolution_A_parameters_selected_MM);
-            Cmb_param_04_resolution_A_parameters_selected_IN = GetItemByKey(Cmb_param_04_resolution_A_parameters_IN, p.Param_04_A, Cmb_param_04_resolution_A_parameters_selected_IN);
-            Cmb_param_04_resolution_B_parameters_selected_MM = GetItemByKey(Cmb_param_04_resolution_B_parameters_MM, p.Param_04_B, Cmb_param_04_resolution_B_parameters_selected_MM);
-            Cmb_param_04_resolution_B_parameters_selected_IN = GetItemByKey(Cmb_param_04_resolution_B_parameters_IN, p.Param_04_B, Cmb_param_04_resolution_B_parameters_selected_IN);
-            Cmb_param_05_detect_function_selected = GetItemByKey(Cmb_param_05_detect_function, p.Param_05, Cmb_param_05_detect_function_selected);
-            Cmb_param_06_count_direction_A_parameters_selected = GetItemByKey(Cmb_param_06_count_direction_A_parameters, p.Param_06_A, Cmb_param_06_count_direction_A_parameters_selected);
-            Cmb_param_06_count_direction_B_parameters_selected = GetItemByKey(Cmb_param_06_count_direction_B_parameters, p.Param_06_B, Cmb_param_06_count_direction_B_parameters_selected);
-            Cmb_param_07_origin_direction_A_parameters_selected = GetItemByKey(Cmb_param_07_origin_direction_A_parameters, p.Param_07_A, Cmb_param_07_origin_direction_A_parameters_selected);
-            Cmb_param_07_origin_direction_B_parameters_selected = GetItemByKey(Cmb_param_07_origin_direction_B_parameters, p.Param_07_B, Cmb_param_07_origin_direction_B_parameters_selected);
-            Cmb_param_08_tolerance_jud_setting_selected = GetItemByKey(Cmb_param_08_tolerance_jud_setting, p.Param_08, Cmb_param_08_tolerance_jud_setting_selected);
-            Cmb_param_09_display_at_start_selected = GetItemByKey(Cmb_param_09_display_at_start, p.Param_09, Cmb_param_09_display_at_start_selected);
-            Cmb_param_10_err_all_go_selected = GetItemByKey(Cmb_param_10_err_all_go, p.Param_10, Cmb_param_10_err_all_go_selected);
-            Cmb_param_11_CH_coupling_selection_selected = GetItemByKey(Cmb_param_11_CH_coupling_selection, p.Param_11, Cmb_param_11_CH_coupling_selection_selected);
-            Cmb_param_12_origin_redetection_selected = GetItemByKey(Cmb_param_12_origin_redetection, p.Param_12, Cmb_param_12_origin_redetection_selected);
-            Cmb_param_13_preset_IO_selected = GetItemByKey(Cmb_param_13_preset_IO, p.Param_13, Cmb_param_13_preset_IO_selected);
-            Cmb_param_14_ch_affected_clear_selected = GetItemByKey(Cmb_param_14_ch_affected_clear, p.Param_14, Cmb_param_14_ch_affected_clear_selected);
-            Cmb_param_15_peak_value_preset_selected = GetItemByKey(Cmb_param_15_peak_value_preset, p.Param_15, Cmb_param_15_peak_value_preset_selected);
-            Cmb_param_16_smooting_selected = GetItemByKey(Cmb_param_16_smooting, p.Param_16, Cmb_param_16_smooting_selected);
-            Cmb_param_17_speed_sample_selected = GetItemByKey(Cmb_param_17_speed_sample, p.Param_17, Cmb_param_17_speed_sample_selected);
-            Cmb_param_18_hide_lowest_order_selected = GetItemByKey(Cmb_param_18_hide_lowest_order, p.Param_18, Cmb_param_18_hide_lowest_order_selected);
-            Cmb_param_19_arbitary_id_selected = GetItemByKey(Cmb_param_19_arbitary_id, p.Param_19, Cmb_param_19_arbitary_id_selected);
-            Cmb_param_20_power_save_selected = GetItemByKey(Cmb_param_20_power_save, p.Param_20, Cmb_param_20_power_save_selected);
+            Cmb_param_04_resolution_A_parameters_selected_MM = GetItemByKey(Cmb_param_04_resolution_A_parameters_MM, parameter.Param_04_A, Cmb_param_04_resolution_A_parameters_selected_MM);
+            Cmb_param_04_resolution_A_parameters_selected_IN = GetItemByKey(Cmb_param_04_resolution_A_parameters_IN, parameter.Param_04_A, Cmb_param_04_resolution_A_parameters_selected_IN);
+            Cmb_param_04_resolution_B_parameters_selected_MM = GetItemByKey(Cmb_param_04_resolution_B_parameters_MM, parameter.Param_04_B, Cmb_param_04_resolution_B_parameters_selected_MM);
+            Cmb_param_04_resolution_B_parameters_selected_IN = GetItemByKey(Cmb_param_04_resolution_B_parameters_IN, parameter.Param_04_B, Cmb_param_04_resolution_B_parameters_selected_IN);
+            Cmb_param_05_detect_function_selected = GetItemByKey(Cmb_param_05_detect_function, parameter.Param_05, Cmb_param_05_detect_function_selected);
+            Cmb_param_06_count_direction_A_parameters_selected = GetItemByKey(Cmb_param_06_count_direction_A_parameters, parameter.Param_06_A, Cmb_param_06_count_direction_A_parameters_selected);
+            Cmb_param_06_count_direction_B_parameters_selected = GetItemByKey(Cmb_param_06_count_direction_B_parameters, parameter.Param_06_B, Cmb_param_06_count_direction_B_parameters_selected);
+            Cmb_param_07_origin_direction_A_parameters_selected = GetItemByKey(Cmb_param_07_origin_direction_A_parameters, parameter.Param_07_A, Cmb_param_07_origin_direction_A_parameters_selected);
+            Cmb_param_07_origin_direction_B_parameters_selected = GetItemByKey(Cmb_param_07_origin_direction_B_parameters, parameter.Param_07_B, Cmb_param_07_origin_direction_B_parameters_selected);
+            Cmb_param_08_tolerance_jud_setting_selected = GetItemByKey(Cmb_param_08_tolerance_jud_setting, parameter.Param_08, Cmb_param_08_tolerance_jud_setting_selected);
+            Cmb_param_09_display_at_start_selected = GetItemByKey(Cmb_param_09_display_at_start, parameter.Param_09, Cmb_param_09_display_at_start_selected);
+            Cmb_param_10_err_all_go_selected = GetItemByKey(Cmb_param_10_err_all_go, parameter.Param_10, Cmb_param_10_err_all_go_selected);
+            Cmb_param_11_CH_coupling_selection_selected = GetItemByKey(Cmb_param_11_CH_coupling_selection, parameter.Param_11, Cmb_param_11_CH_coupling_selection_selected);
+            Cmb_param_12_origin_redetection_selected = GetItemByKey(Cmb_param_12_origin_redetection, parameter.Param_12, Cmb_param_12_origin_redetection_selected);
+            Cmb_param_13_preset_IO_selected = GetItemByKey(Cmb_param_13_preset_IO, parameter.Param_13, Cmb_param_13_preset_IO_selected);
+            Cmb_param_14_ch_affected_clear_selected = GetItemByKey(Cmb_param_14_ch_affected_clear, parameter.Param_14, Cmb_param_14_ch_affected_clear_selected);
+            Cmb_param_15_peak_value_preset_selected = GetItemByKey(Cmb_param_15_peak_value_preset, parameter.Param_15, Cmb_param_15_peak_value_preset_selected);
+            Cmb_param_16_smooting_selected = GetItemByKey(Cmb_param_16_smooting, parameter.Param_16, Cmb_param_16_smooting_selected);
+            Cmb_param_17_speed_sample_selected = GetItemByKey(Cmb_param_17_speed_sample, parameter.Param_17, Cmb_param_17_speed_sample_selected);
+            Cmb_param_18_hide_lowest_order_selected = GetItemByKey(Cmb_param_18_hide_lowest_order, parameter.Param_18, Cmb_param_18_hide_lowest_order_selected);
+            Cmb_param_19_arbitary_id_selected = GetItemByKey(Cmb_param_19_arbitary_id, parameter.Param_19, Cmb_param_19_arbitary_id_selected);
+            Cmb_param_20_power_save_selected = GetItemByKey(Cmb_param_20_power_save, parameter.Param_20, Cmb_param_20_power_save_selected);
         }
 
         private static CboKeyValue GetItemByKey(ObservableCollection<CboKeyValue> list, string key, CboKeyValue current)
@@ -2052,7 +2052,7 @@ namespace SyveDex.ViewModel
         /// Apply of the counter tab: writes the changed parameters with PPM (unit first, arbitrary ID
         /// last), reads them back and saves the unit's settings file.
         /// </summary>
-        private void SyveDexly(Window window)
+        private void Apply(Window window)
         {
             string ch1Name = this.TxtCH1_name;
             string ch2Name = this.TxtCH2_name;
@@ -2061,35 +2061,35 @@ namespace SyveDex.ViewModel
             {
                 Mouse.OverrideCursor = Cursors.Wait;
                 EJCounter ejCounter = Utility.GetEjcounterById(ModuleIFCurrent, EJCounterSelectedId);
-                EJCounterParameter p = ejCounter.parameterEJ;
+                EJCounterParameter parameter = ejCounter.parameterEJ;
                 bool isInch = GetKey(Cmb_param_22_unit_selected) == UNIT_SELECTED_INCH;
-                bool isNewId = GetKey(Cmb_param_19_arbitary_id_selected) != null && GetKey(Cmb_param_19_arbitary_id_selected) != p.Param_19;
+                bool isNewId = GetKey(Cmb_param_19_arbitary_id_selected) != null && GetKey(Cmb_param_19_arbitary_id_selected) != parameter.Param_19;
 
                 // Parameters 04, 06 and 07 are per channel: A on CH1, B on CH2; the others go to CH1.
                 Queue<CommandInfo> queue = new Queue<CommandInfo>();
-                AddParamCommand(queue, "1", "22", Cmb_param_22_unit_selected, p.Param_22);
-                AddParamCommand(queue, "1", "01", Cmb_param_01_key_protect_selected, p.Param_01);
-                AddParamCommand(queue, "1", "03", Cmb_param_03_display_mode_selected, p.Param_03);
-                AddParamCommand(queue, "1", "04", isInch ? Cmb_param_04_resolution_A_parameters_selected_IN : Cmb_param_04_resolution_A_parameters_selected_MM, p.Param_04_A);
-                AddParamCommand(queue, "2", "04", isInch ? Cmb_param_04_resolution_B_parameters_selected_IN : Cmb_param_04_resolution_B_parameters_selected_MM, p.Param_04_B);
-                AddParamCommand(queue, "1", "05", Cmb_param_05_detect_function_selected, p.Param_05);
-                AddParamCommand(queue, "1", "06", Cmb_param_06_count_direction_A_parameters_selected, p.Param_06_A);
-                AddParamCommand(queue, "2", "06", Cmb_param_06_count_direction_B_parameters_selected, p.Param_06_B);
-                AddParamCommand(queue, "1", "07", Cmb_param_07_origin_direction_A_parameters_selected, p.Param_07_A);
-                AddParamCommand(queue, "2", "07", Cmb_param_07_origin_direction_B_parameters_selected, p.Param_07_B);
-                AddParamCommand(queue, "1", "08", Cmb_param_08_tolerance_jud_setting_selected, p.Param_08);
-                AddParamCommand(queue, "1", "09", Cmb_param_09_display_at_start_selected, p.Param_09);
-                AddParamCommand(queue, "1", "10", Cmb_param_10_err_all_go_selected, p.Param_10);
-                AddParamCommand(queue, "1", "11", Cmb_param_11_CH_coupling_selection_selected, p.Param_11);
-                AddParamCommand(queue, "1", "12", Cmb_param_12_origin_redetection_selected, p.Param_12);
-                AddParamCommand(queue, "1", "13", Cmb_param_13_preset_IO_selected, p.Param_13);
-                AddParamCommand(queue, "1", "14", Cmb_param_14_ch_affected_clear_selected, p.Param_14);
-                AddParamCommand(queue, "1", "15", Cmb_param_15_peak_value_preset_selected, p.Param_15);
-                AddParamCommand(queue, "1", "16", Cmb_param_16_smooting_selected, p.Param_16);
-                AddParamCommand(queue, "1", "17", Cmb_param_17_speed_sample_selected, p.Param_17);
-                AddParamCommand(queue, "1", "18", Cmb_param_18_hide_lowest_order_selected, p.Param_18);
-                AddParamCommand(queue, "1", "20", Cmb_param_20_power_save_selected, p.Param_20);
-                AddParamCommand(queue, "1", "19", Cmb_param_19_arbitary_id_selected, p.Param_19);
+                AddParamCommand(queue, "1", "22", Cmb_param_22_unit_selected, parameter.Param_22);
+                AddParamCommand(queue, "1", "01", Cmb_param_01_key_protect_selected, parameter.Param_01);
+                AddParamCommand(queue, "1", "03", Cmb_param_03_display_mode_selected, parameter.Param_03);
+                AddParamCommand(queue, "1", "04", isInch ? Cmb_param_04_resolution_A_parameters_selected_IN : Cmb_param_04_resolution_A_parameters_selected_MM, parameter.Param_04_A);
+                AddParamCommand(queue, "2", "04", isInch ? Cmb_param_04_resolution_B_parameters_selected_IN : Cmb_param_04_resolution_B_parameters_selected_MM, parameter.Param_04_B);
+                AddParamCommand(queue, "1", "05", Cmb_param_05_detect_function_selected, parameter.Param_05);
+                AddParamCommand(queue, "1", "06", Cmb_param_06_count_direction_A_parameters_selected, parameter.Param_06_A);
+                AddParamCommand(queue, "2", "06", Cmb_param_06_count_direction_B_parameters_selected, parameter.Param_06_B);
+                AddParamCommand(queue, "1", "07", Cmb_param_07_origin_direction_A_parameters_selected, parameter.Param_07_A);
+                AddParamCommand(queue, "2", "07", Cmb_param_07_origin_direction_B_parameters_selected, parameter.Param_07_B);
+                AddParamCommand(queue, "1", "08", Cmb_param_08_tolerance_jud_setting_selected, parameter.Param_08);
+                AddParamCommand(queue, "1", "09", Cmb_param_09_display_at_start_selected, parameter.Param_09);
+                AddParamCommand(queue, "1", "10", Cmb_param_10_err_all_go_selected, parameter.Param_10);
+                AddParamCommand(queue, "1", "11", Cmb_param_11_CH_coupling_selection_selected, parameter.Param_11);
+                AddParamCommand(queue, "1", "12", Cmb_param_12_origin_redetection_selected, parameter.Param_12);
+                AddParamCommand(queue, "1", "13", Cmb_param_13_preset_IO_selected, parameter.Param_13);
+                AddParamCommand(queue, "1", "14", Cmb_param_14_ch_affected_clear_selected, parameter.Param_14);
+                AddParamCommand(queue, "1", "15", Cmb_param_15_peak_value_preset_selected, parameter.Param_15);
+                AddParamCommand(queue, "1", "16", Cmb_param_16_smooting_selected, parameter.Param_16);
+                AddParamCommand(queue, "1", "17", Cmb_param_17_speed_sample_selected, parameter.Param_17);
+                AddParamCommand(queue, "1", "18", Cmb_param_18_hide_lowest_order_selected, parameter.Param_18);
+                AddParamCommand(queue, "1", "20", Cmb_param_20_power_save_selected, parameter.Param_20);
+                AddParamCommand(queue, "1", "19", Cmb_param_19_arbitary_id_selected, parameter.Param_19);
                 SendQueue(queue);
 
                 // A new arbitrary ID renames the counter: the FCI reply makes the reply mapping

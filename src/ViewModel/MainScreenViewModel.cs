@@ -299,16 +299,16 @@ namespace SyveDex.ViewModel
                                     xmlEJCounter.Name);
                                 checkExportXML = true;
                             }
-                            foreach (var xmlEJCounter in XmlStaticData.XmlCHesList)
+                            foreach (var xmlCH in XmlStaticData.XmlCHesList)
                             {
-                                XMLHelper.Instance.WriteGenericDataToXml<XmlCH>(xmlEJCounter, dialog.FileName,
-                                    xmlEJCounter.Name);
+                                XMLHelper.Instance.WriteGenericDataToXml<XmlCH>(xmlCH, dialog.FileName,
+                                    xmlCH.Name);
                                 checkExportXML = true;
                             }
-                            foreach (var xmlEJCounter in XmlStaticData.XmlCHArithmeticsList)
+                            foreach (var xmlCHArithmetic in XmlStaticData.XmlCHArithmeticsList)
                             {
-                                XMLHelper.Instance.WriteGenericDataToXml<XmlCHArithmetic>(xmlEJCounter, dialog.FileName,
-                                    xmlEJCounter.Name);
+                                XMLHelper.Instance.WriteGenericDataToXml<XmlCHArithmetic>(xmlCHArithmetic, dialog.FileName,
+                                    xmlCHArithmetic.Name);
                                 checkExportXML = true;
                             }
                             if (!checkExportXML)
@@ -431,8 +431,7 @@ namespace SyveDex.ViewModel
                             {
                                 XmlLocalizationUtil.SwitchLanguage(window, SplashScreen.LanguageTag);
                                 GetTemplateType();
-                                MainScreen mainScreen = p as MainScreen;
-                                switchLanguageSubWindows(mainScreen);
+                                switchLanguageSubWindows(p as MainScreen);
                                 DropdownListDataHelper.GetInitDefaultComboboxs();
                             }
                         }
@@ -605,7 +604,7 @@ namespace SyveDex.ViewModel
                     XmlLocalizationUtil.GetResourceDictionaryByLanguageFlag(SplashScreen.LanguageTag);
                     var caculationTolerance = CaculationTolerance.Instance;
                     var urlSave = string.Empty;
-                    var authorsFile = string.Empty;
+                    var logFileName = string.Empty;
                     var rootFolder = string.Empty;
                     var window = p as MainScreen;
                     if (!Measuring)
@@ -615,11 +614,11 @@ namespace SyveDex.ViewModel
                             LoggingCSV.PathSaveFile = Constant.FOLDER_LOGGING_PATH;
 
                         }
-                        authorsFile = string.Format("{0}{1}.CSV", Constant.FileNameLogginAuto,
+                        logFileName = string.Format("{0}{1}.CSV", Constant.FileNameLogginAuto,
                         DateTime.Now.ToString("yyyyMMddHHmmss"));
                         urlSave = LoggingCSV.PathSaveFile;
                         rootFolder = urlSave;
-                        urlSave += "\\" + authorsFile;
+                        urlSave += "\\" + logFileName;
                         if (!Path.HasExtension(urlSave))
                         {
                             MessageBoxView.DisplayMessageBoxOfKey("FileExportCSVNotExist", "");
@@ -749,7 +748,7 @@ namespace SyveDex.ViewModel
                                                     }
                                                 }
                                                 else if (IsCheckOk && caculationTolerance.EvaluationTolerance(itemSelectCh_CHA)
-                                                    .Equals("OK"))
+                                                    .Equals(UtilityLogging.CheckToleranceOK))
                                                 {
                                                     // In OK mode a row is written only while the chosen
                                                     // channel evaluates to "OK". After each write the
@@ -790,9 +789,9 @@ namespace SyveDex.ViewModel
                                                     if (sf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                                                     {
                                                         File.Copy(urlSave, sf.FileName, true);
-                                                        if (!string.IsNullOrEmpty(authorsFile) && File.Exists((Path.Combine(rootFolder, authorsFile))))
+                                                        if (!string.IsNullOrEmpty(logFileName) && File.Exists((Path.Combine(rootFolder, logFileName))))
                                                         {
-                                                            File.Delete(Path.Combine(rootFolder, authorsFile));
+                                                            File.Delete(Path.Combine(rootFolder, logFileName));
                                                         }
                                                         window.btnMeasure.Background = new SolidColorBrush(Colors.WhiteSmoke);
                                                         window.btnMeasureImg.Source =
@@ -851,11 +850,11 @@ namespace SyveDex.ViewModel
                                 {
                                     try
                                     {
-                                        authorsFile = string.Format("{0}{1}.CSV", Constant.FileNameLogginAuto,
+                                        logFileName = string.Format("{0}{1}.CSV", Constant.FileNameLogginAuto,
                                         DateTime.Now.ToString("yyyyMMddHHmmss"));
                                         urlSave = LoggingCSV.PathSaveFile;
                                         rootFolder = urlSave;
-                                        urlSave += "\\" + authorsFile;
+                                        urlSave += "\\" + logFileName;
                                         if (!Path.HasExtension(urlSave))
                                         {
                                             MessageBoxView.DisplayMessageBoxOfKey("FileExportCSVNotExist", "");
@@ -895,10 +894,10 @@ namespace SyveDex.ViewModel
                                                             {
                                                                 File.Copy(urlSave, sf.FileName, true);
                                                                 if (
-                                                                    !string.IsNullOrEmpty(authorsFile) &&
-                                                                    File.Exists(Path.Combine(rootFolder, authorsFile)))
+                                                                    !string.IsNullOrEmpty(logFileName) &&
+                                                                    File.Exists(Path.Combine(rootFolder, logFileName)))
                                                                 {
-                                                                    File.Delete(Path.Combine(rootFolder, authorsFile));
+                                                                    File.Delete(Path.Combine(rootFolder, logFileName));
                                                                 }
                                                             }
                                                         }));
@@ -1199,7 +1198,7 @@ namespace SyveDex.ViewModel
             try
             {
                 loggingCSV = LoggingCSV.Instance;
-                var task1 = new Task(() =>
+                var calculationTask = new Task(() =>
                 {
                     while (true)
                     {
@@ -1246,7 +1245,7 @@ namespace SyveDex.ViewModel
                     }
                 });
 
-                task1.Start();
+                calculationTask.Start();
             }
             catch (Exception ex)
             {
@@ -1453,13 +1452,13 @@ namespace SyveDex.ViewModel
                         {
                             listChAndCHArithmetics.Clear();
                         }
-                        foreach (var ifArithmetic in ThreadCheckUSB.GetlistModuleIFConnect())
+                        foreach (var moduleIF in ThreadCheckUSB.GetlistModuleIFConnect())
                         {
-                            if (ifArithmetic != null)
+                            if (moduleIF != null)
                             {
-                                if (ifArithmetic.ListEJCounter != null)
+                                if (moduleIF.ListEJCounter != null)
                                 {
-                                    foreach (var ejCounter in ifArithmetic.ListEJCounter)
+                                    foreach (var ejCounter in moduleIF.ListEJCounter)
                                     {
                                         if (ejCounter.ListCH != null)
                                         {
@@ -2003,8 +2002,8 @@ namespace SyveDex.ViewModel
                     {
                         // If the saved value does not parse, TryParse leaves 0, so the update
                         // selection becomes index 0.
-                        int.TryParse(XmlStaticData.XmlMainScreen.Update, out var tmpValue);
-                        ItemUpdateSelect = tmpValue;
+                        int.TryParse(XmlStaticData.XmlMainScreen.Update, out var updateIndex);
+                        ItemUpdateSelect = updateIndex;
                     }
                     else
                     {

@@ -238,8 +238,7 @@ namespace SyveDex.ViewModel
                             foreach (var item in ListOuputCH)
                             {
                                 listTempOuputCH.Add(item);
-                                XmlCH xmlCH = new XmlCH() { ID = item.ID_IFEJForCH };
-                                listCHOutput.Add(xmlCH);
+                                listCHOutput.Add(new XmlCH() { ID = item.ID_IFEJForCH });
                             }
                             //AS LOGGING DATA
                             XmlStaticData.XmlLoggingSetting.ToleranceJud = OuputContentSettingDialog.LoggingCSV.ToleranceJud;
@@ -267,9 +266,9 @@ namespace SyveDex.ViewModel
                                 (p as Window).Close();
                             }
                             catch (Exception) { }
-                            foreach (ModuleIF mes in ThreadCheckUSB.GetlistModuleIFConnect())
+                            foreach (ModuleIF mIF in ThreadCheckUSB.GetlistModuleIFConnect())
                             {
-                                mes.waitHandle.Set();
+                                mIF.waitHandle.Set();
                             }
                             Chart.dt.Start();
                         }
@@ -293,9 +292,9 @@ namespace SyveDex.ViewModel
                     }
                     finally
                     {
-                        foreach (ModuleIF mes in ThreadCheckUSB.GetlistModuleIFConnect())
+                        foreach (ModuleIF mIF in ThreadCheckUSB.GetlistModuleIFConnect())
                         {
-                            mes.waitHandle.Set();
+                            mIF.waitHandle.Set();
                         }
                         Chart.dt.Start();
                     }
@@ -311,9 +310,9 @@ namespace SyveDex.ViewModel
                             // Opening the dialog resets every connected module's wait handle and
                             // stops the chart timer, pausing data handling while settings are
                             // edited. Close or Apply must set the handles again.
-                            foreach (ModuleIF mes in ThreadCheckUSB.GetlistModuleIFConnect())
+                            foreach (ModuleIF mIF in ThreadCheckUSB.GetlistModuleIFConnect())
                             {
-                                mes.waitHandle.Reset();
+                                mIF.waitHandle.Reset();
                             }
                             Chart.dt.Stop();
                             XmlLocalizationUtil.SwitchLanguageDefault(p as Window);
@@ -339,9 +338,9 @@ namespace SyveDex.ViewModel
                         _logger.Error("CommandLoaded " + e.Message);
                         // If loading fails, the pause is released here, because the dialog may
                         // never reach Close or Apply.
-                        foreach (ModuleIF mes in ThreadCheckUSB.GetlistModuleIFConnect())
+                        foreach (ModuleIF mIF in ThreadCheckUSB.GetlistModuleIFConnect())
                         {
-                            mes.waitHandle.Set();
+                            mIF.waitHandle.Set();
                         }
                         Chart.dt.Start();
                     }

@@ -151,21 +151,21 @@ namespace SyveDex.ViewModel
                     {
                         while (ListDetailCH.Count < countCHAddList)
                         {
-                            CH no = new CH();
-                            no.ValueCount = "No CH";
+                            CH noneCH = new CH();
+                            noneCH.ValueCount = "No CH";
                             if (TypeView.Contains("Meter"))
                             {
-                                no.ComponentType = "Meter";
+                                noneCH.ComponentType = "Meter";
                             }
                             else if (TypeView.Contains("Chart"))
                             {
-                                no.ComponentType = "Chart";
+                                noneCH.ComponentType = "Chart";
                             }
                             else
                             {
-                                no.ComponentType = "Counter";
+                                noneCH.ComponentType = "Counter";
                             }
-                            ListDetailCH.Add(no);
+                            ListDetailCH.Add(noneCH);
                         }
                     }
                 }

@@ -287,14 +287,14 @@ namespace SyveDex.ViewModel
                 if (formClose != null)
                 {
                     TotalJudgementBlock1 TotalJudgementBlock1 = formClose as TotalJudgementBlock1;
-                    DependencyObject obj = TotalJudgementBlock1.Parent;
+                    DependencyObject parent = TotalJudgementBlock1.Parent;
                     // The walk stops at the first UserControl or at the tree root. The cast below
                     // therefore assumes the element it ends on is a FrameworkElement.
-                    while (!(obj is UserControl) && LogicalTreeHelper.GetParent(obj) != null)
+                    while (!(parent is UserControl) && LogicalTreeHelper.GetParent(parent) != null)
                     {
-                        obj = LogicalTreeHelper.GetParent(obj);
+                        parent = LogicalTreeHelper.GetParent(parent);
                     }
-                    MdiChild subWindow = (MdiChild)((FrameworkElement)(obj)).TemplatedParent;
+                    MdiChild subWindow = (MdiChild)((FrameworkElement)(parent)).TemplatedParent;
 
                     if (subWindow != null)
                     {

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using SyveDex.Logging.models;
 using System.Threading.Tasks;
 using SyveDex.Logging.command;
+using SyveDex.Logging.Utilities;
 using SyveDex.View.SubWindows;
 using System.Windows;
 using SyveDex.Utilities;
@@ -195,7 +196,7 @@ namespace SyveDex.ViewModel
 
 						if (MainScreenViewModel.LoggingCSV.Block1List != null)
 						{
-							if (CaculationTolerance.Instance.EvaluationTolerance(MainScreenViewModel.LoggingCSV.Block1List) == "OK")
+							if (CaculationTolerance.Instance.EvaluationTolerance(MainScreenViewModel.LoggingCSV.Block1List) == UtilityLogging.CheckToleranceOK)
 							{
 								ColorBlock1 = "#109446";
 								MainScreenViewModel.LoggingCSV.EvaluationToleranceBlock1 = "OK";
@@ -236,7 +237,7 @@ namespace SyveDex.ViewModel
 
 						if (MainScreenViewModel.LoggingCSV.Block2List != null)
 						{
-							if (CaculationTolerance.Instance.EvaluationTolerance(MainScreenViewModel.LoggingCSV.Block2List) == "OK")
+							if (CaculationTolerance.Instance.EvaluationTolerance(MainScreenViewModel.LoggingCSV.Block2List) == UtilityLogging.CheckToleranceOK)
 							{
 								ColorBlock2 = "#109446";
 								MainScreenViewModel.LoggingCSV.EvaluationToleranceBlock2 = "OK";
@@ -274,7 +275,7 @@ namespace SyveDex.ViewModel
 
 						if (MainScreenViewModel.LoggingCSV.Block3List != null)
 						{
-							if (CaculationTolerance.Instance.EvaluationTolerance(MainScreenViewModel.LoggingCSV.Block3List) == "OK")
+							if (CaculationTolerance.Instance.EvaluationTolerance(MainScreenViewModel.LoggingCSV.Block3List) == UtilityLogging.CheckToleranceOK)
 							{
 								ColorBlock3 = "#109446";
 								MainScreenViewModel.LoggingCSV.EvaluationToleranceBlock3 = "OK";
@@ -312,7 +313,7 @@ namespace SyveDex.ViewModel
 
 						if (MainScreenViewModel.LoggingCSV.Block4List != null)
 						{
-							if (CaculationTolerance.Instance.EvaluationTolerance(MainScreenViewModel.LoggingCSV.Block4List) == "OK")
+							if (CaculationTolerance.Instance.EvaluationTolerance(MainScreenViewModel.LoggingCSV.Block4List) == UtilityLogging.CheckToleranceOK)
 							{
 								ColorBlock4 = "#109446";
 								MainScreenViewModel.LoggingCSV.EvaluationToleranceBlock4 = "OK";
@@ -420,12 +421,12 @@ namespace SyveDex.ViewModel
 				// before the try block, so a failure here is not logged by it.
 				MainScreen oMainScreen = (MainScreen)Window.GetWindow(TotalJudgement);
 
-				DependencyObject obj = TotalJudgement.Parent;
-				while (!(obj is UserControl) && LogicalTreeHelper.GetParent(obj) != null)
+				DependencyObject parent = TotalJudgement.Parent;
+				while (!(parent is UserControl) && LogicalTreeHelper.GetParent(parent) != null)
 				{
-					obj = LogicalTreeHelper.GetParent(obj);
+					parent = LogicalTreeHelper.GetParent(parent);
 				}
-				MdiChild subWindow = (MdiChild)((FrameworkElement)(obj)).TemplatedParent;
+				MdiChild subWindow = (MdiChild)((FrameworkElement)(parent)).TemplatedParent;
 
 				MdiContainer mdiContainer = oMainScreen.ParentWindows.Container;
 				try
@@ -433,7 +434,7 @@ namespace SyveDex.ViewModel
 					if (oMainScreen != null)
 					{
 						string nameBlock = "Block " + block.ToString();
-						MdiChild mdiChildCalibration = new MdiChild
+						MdiChild mdiChildBlockSetting = new MdiChild
 						{
 							Title = resDic["296_SubWindowTolerance_15"].ToString() + "-" + nameBlock,
 							Width = 550,
@@ -453,20 +454,20 @@ namespace SyveDex.ViewModel
 						switch (block)
 						{
 							case 1:
-								mdiChildCalibration.Content = new TotalJudgementBlock1(this);
+								mdiChildBlockSetting.Content = new TotalJudgementBlock1(this);
 								break;
 							case 2:
-								mdiChildCalibration.Content = new TotalJudgementBlock2(this);
+								mdiChildBlockSetting.Content = new TotalJudgementBlock2(this);
 								break;
 							case 3:
-								mdiChildCalibration.Content = new TotalJudgementBlock3(this);
+								mdiChildBlockSetting.Content = new TotalJudgementBlock3(this);
 								break;
 							case 4:
-								mdiChildCalibration.Content = new TotalJudgementBlock4(this);
+								mdiChildBlockSetting.Content = new TotalJudgementBlock4(this);
 								break;
 						}
 
-						oMainScreen.ParentWindows.Container.Children.Add(mdiChildCalibration);
+						oMainScreen.ParentWindows.Container.Children.Add(mdiChildBlockSetting);
 
 					}
 				}

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using C1.WPF.C1Chart;
 using System.Windows.Threading;
 using SyveDex.Utilities;
 
@@ -19,7 +18,6 @@ namespace SyveDex.View.SubWindows
     {
         public string StrGUID { get; set; }
         public ObservableCollection<Point> _pts = new ObservableCollection<Point>();
-        Random rnd = new Random();
         public int nMaxPoints = 60;
         int nAddPoints = 1;
         public int counter;
@@ -73,11 +71,6 @@ namespace SyveDex.View.SubWindows
             // add the displayed value to the collection
             for (int i = 0; i < nAddPoints; i++)
             {
-                // These random and sine values are computed on every tick but never reach the
-                // chart.
-                Double r = rnd.NextDouble();
-                Double r1 = Math.Sin(0.1 * counter);
-                Double r2 = Math.Sin(0.6 * rnd.NextDouble() * counter);
                 // A reading is only added when the text parses as a decimal, so an empty or
                 // non-numeric value skips the tick and counter does not advance.
                 if (!string.IsNullOrEmpty(tbChartValue.Text) && decimal.TryParse(tbChartValue.Text, out decimal decTest))

@@ -28,12 +28,12 @@ namespace SyveDex.View.SubWindows
         {
             // Walks up the logical tree until it reaches a UserControl or runs out of parents; the
             // cast below assumes that ancestor is a DisplayComponent.
-            DependencyObject p = this.Parent;
-            while (!(p is UserControl) && LogicalTreeHelper.GetParent(p) != null)
+            DependencyObject ancestor = this.Parent;
+            while (!(ancestor is UserControl) && LogicalTreeHelper.GetParent(ancestor) != null)
             {
-                p = LogicalTreeHelper.GetParent(p);
+                ancestor = LogicalTreeHelper.GetParent(ancestor);
             }
-            DisplayComponent parent = (DisplayComponent)p;
+            DisplayComponent parent = (DisplayComponent)ancestor;
 
             // The font fills 85% of the height left between the first and third grid rows, e.g.
             // 300 - 40 - 60 = 200 gives 170; zero or negative space keeps the old size.

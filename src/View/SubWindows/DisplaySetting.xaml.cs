@@ -98,12 +98,12 @@ namespace SyveDex.View.SubWindows
 
             // Half the span around the midpoint. For example, Max 40 and Min -20 give range 30 and
             // center 10.
-            double range1 = (maximun - minimun) / 2.0;
+            double meterRange = (maximun - minimun) / 2.0;
 
-            center = maximun - range1;
+            center = maximun - meterRange;
 
             this.txtCenter.Text = center.ToString();
-            this.txtRange.Text = range1.ToString();
+            this.txtRange.Text = meterRange.ToString();
 
             if (string.IsNullOrEmpty(IdTag))
             {
@@ -229,12 +229,10 @@ namespace SyveDex.View.SubWindows
             switch (componentSelected)
             {
                 case COMPONENT_METER:
-                    Meter meter = component as Meter;
-                    SettingForMeter(meter);
+                    SettingForMeter(component as Meter);
                     break;
                 case COMPONENT_CHART:
-                    Chart chart = component as Chart;
-                    SettingForChart(chart);
+                    SettingForChart(component as Chart);
                     break;
             }
         }
@@ -280,7 +278,7 @@ namespace SyveDex.View.SubWindows
                 //Update color for gauge Meter
                 Utility.SettingColorMeter(IFEJ, meter);
 
-                this.UpdateIdValueSettingSubwindows("meter-",IFEJ.ID_IFEJForCH, range, center, displayPoint);
+                this.UpdateIdValueSettingSubwindows(COMPONENT_METER,IFEJ.ID_IFEJForCH, range, center, displayPoint);
             }
 
         }
@@ -313,7 +311,7 @@ namespace SyveDex.View.SubWindows
             CH IFEJ = chart.DataContext as CH;
             if (IFEJ != null)
             {
-                this.UpdateIdValueSettingSubwindows("chart-",IFEJ.ID_IFEJForCH, range, center, displayPoint);
+                this.UpdateIdValueSettingSubwindows(COMPONENT_CHART,IFEJ.ID_IFEJForCH, range, center, displayPoint);
             }
         }
 

@@ -129,12 +129,12 @@ namespace SyveDex.View.SubWindows
 
         private void Resize(double w, double h, double top)
         {
-            foreach (CH i in ((SubWindowStyleViewModel)this.DataContext).ListDetailCH)
+            foreach (CH ch in ((SubWindowStyleViewModel)this.DataContext).ListDetailCH)
             {
-                i.CtrHeight = h;
-                i.CtrWidth = w;
+                ch.CtrHeight = h;
+                ch.CtrWidth = w;
                 // The top margin is never below 2 px, even when the computed gap is negative.
-                i.CtrMargin = "2," + (top > 2 ? top : 2) + ",2,2";
+                ch.CtrMargin = "2," + (top > 2 ? top : 2) + ",2,2";
             }
         }
 
@@ -163,7 +163,7 @@ namespace SyveDex.View.SubWindows
             List<DisplayComponentInfo> lstBeforeComponents = new List<DisplayComponentInfo>(ListComponents);
 
             // 3, 6, 12のスタイルに変更するため件数を取得
-            int num = Convert.ToInt32(cboViewSubWindow.SelectedItem.ToString());
+            int panelCount = Convert.ToInt32(cboViewSubWindow.SelectedItem.ToString());
 
             // リスト初期化
             ListComponents.Clear();
@@ -171,7 +171,7 @@ namespace SyveDex.View.SubWindows
             ListComponents = new List<DisplayComponentInfo>();
 
             // まだListComponentsが指定件数に合わせてない場合はListComponentsを初期化して取得した指定件数だけリストを追加する
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < panelCount; i++)
             {
                 // 端末情報
                 DisplayComponentInfo info = new DisplayComponentInfo();
@@ -241,11 +241,11 @@ namespace SyveDex.View.SubWindows
 
         private void cboTypeSubWindow_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            string str = cboTypeSubWindow.SelectedItem.ToString();
+            string itemText = cboTypeSubWindow.SelectedItem.ToString();
             // SelectedItem is a ComboBoxItem, and its ToString gives
             // "System.Windows.Controls.ComboBoxItem: Counter". The text after the colon is the
             // type name CallResize compares against.
-            CPType = str.Substring(str.IndexOf(":") + 1).Trim();
+            CPType = itemText.Substring(itemText.IndexOf(":") + 1).Trim();
             CallResize();
         }
 
@@ -258,7 +258,7 @@ namespace SyveDex.View.SubWindows
         {
             ComboBox comboBox = (ComboBox)sender;
             var vmSelectedDevice = (CH)comboBox.DataContext;
-            string stringValue = vmSelectedDevice.ID_IFEJForCH;
+            string selectedId = vmSelectedDevice.ID_IFEJForCH;
 
             // セットしたインデックスを取得するため、親のコントロールを探す
             DependencyObject parent = comboBox.Parent;
@@ -286,7 +286,7 @@ namespace SyveDex.View.SubWindows
                 if (ListComponents[i].Index == index)
                 {
                     // このインデックスに、選択した端末情報の名前を設定する
-                    ListComponents[i].IF_ID = stringValue;
+                    ListComponents[i].IF_ID = selectedId;
                 }
             }
             // 更新
